@@ -1,0 +1,16 @@
+// Stand-in for MvvmCross's MvxValueEventArgs (written from this app's calls): event arguments
+// carrying one value.
+using System;
+
+namespace MvvmCross.Base
+{
+    public class MvxValueEventArgs<T> : EventArgs
+    {
+        public MvxValueEventArgs(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; }
+    }
+}
