@@ -2,11 +2,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Enhanced.Mobile.Forms
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Xamarin.Forms.Application
     {
         /// <summary>
-        /// Loads the markup in App.xaml, which declares no resources of its own.
+        /// Loads the markup in App.xaml, which declares the resources that pages share.
         /// </summary>
         public App() => InitializeComponent();
 

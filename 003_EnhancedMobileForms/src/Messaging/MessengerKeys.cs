@@ -8,5 +8,6 @@ namespace Enhanced.Mobile.Forms.Messaging
         public const string PaymentMethodDetailsUpdated = nameof(PaymentMethodDetailsUpdated);
         public const string ContactAuthorisationsUpdated = nameof(ContactAuthorisationsUpdated);
         public const string ChildMarkedAbsent = nameof(ChildMarkedAbsent);
+        public const string ContactDetailsUpdated = nameof(ContactDetailsUpdated);
     }
 }

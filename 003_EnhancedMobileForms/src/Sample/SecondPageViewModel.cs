@@ -21,7 +21,7 @@ namespace Enhanced.Mobile.Forms.Sample
 
         public ICommand NavigateBackCommand => new Command(() =>
         {
-            _navigationService.PopAsync();
+            _navigationService.PopAsync(default);
         });
 
         public SecondPageViewModel(INavigationService navigationService)

@@ -51,7 +51,7 @@ namespace Enhanced.Mobile.Forms.Services
         /// <summary>
         /// Needs both the Guid ids and the separate int ZalneVel ids for service and family.
         /// </summary>
-        Task<GetPaymentDetailsDto> GetPaymentDetails(int providerId, Guid serviceId, Guid familyId, int serviceZalneVelId, int familyZalneVelId,
+        Task<GetPaymentDetailsDto> GetPaymentDetails(int providerId, Guid serviceId, Guid familyId, int serviceQikKidsId, int familyQikKidsId,
                                                      bool providerIsEnterprise, CancellationToken cancellationToken);
 
         Task<GetBillingTermResultDto> GetBillingTerms(int providerId, Guid serviceId, Guid familyId);
@@ -69,8 +69,8 @@ namespace Enhanced.Mobile.Forms.Services
             Guid familyId,
             int paymentGatewayAccountId,
             bool providerIsEnterprise,
-            Uri successRedirect,
-            Uri failureRedirect,
+            Uri successRedirectUrl,
+            Uri failureRedirectUrl,
             CancellationToken token);
 
         /// <summary>

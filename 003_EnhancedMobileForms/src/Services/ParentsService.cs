@@ -54,7 +54,7 @@ namespace Enhanced.Mobile.Forms.Services
             var endpointUrl = new Uri(new Uri(_configuration.ParentsApiBaseUri),
                 $"/api/v1/providers/{providerId}/services/{serviceId}/families/{familyId}/contacts/{contactId}");
 
-            await _httpService.PutJsonAsync(endpointUrl.ToString(), updateContact,
+            await _httpService.PutJsonAsync(endpointUrl.ToString(), updateContact, true,
                 cancellationToken: cancellationToken);
         }
 
@@ -64,7 +64,7 @@ namespace Enhanced.Mobile.Forms.Services
             var endpointUrl = new Uri(new Uri(_configuration.ParentsApiBaseUri),
                 $"/api/v1/providers/{providerId}/services/{serviceId}/families/{familyId}/contacts/{contactId}/authorisations");
 
-            await _httpService.PutJsonAsync(endpointUrl.ToString(), childAuthorisations,
+            await _httpService.PutJsonAsync(endpointUrl.ToString(), childAuthorisations, true,
                 cancellationToken: cancellationToken);
         }
 
@@ -92,7 +92,7 @@ namespace Enhanced.Mobile.Forms.Services
         public async Task<GetCentreDetailListingDto> GetCentres(CancellationToken cancellationToken)
         {
             var endpointUrl = new Uri(new Uri(_configuration.ParentsApiBaseUri), $"/api/v1/Centres");
-            var result = await _httpService.GetAsync(endpointUrl.ToString(), false,
+            var result = await _httpService.GetAsync(endpointUrl.ToString(), null, false,
                 cancellationToken: cancellationToken);
 
             var deserializedResult = JsonConvert.DeserializeObject<GetCentreDetailListingDto>(result);
@@ -106,7 +106,7 @@ namespace Enhanced.Mobile.Forms.Services
                 $"/api/v1/Centres/providers/{providerId}/services/{serviceId}");
 
             var result =
-                await _httpService.GetAsync(endpointUrl.ToString(), false, cancellationToken: cancellationToken);
+                await _httpService.GetAsync(endpointUrl.ToString(), null, false, cancellationToken: cancellationToken);
             // If the body deserializes to null, reading Service throws NullReferenceException
             // instead of returning null.
             var deserializedResult = JsonConvert.DeserializeObject<GetCentreDetailDto>(result);
@@ -124,7 +124,7 @@ namespace Enhanced.Mobile.Forms.Services
             };
             // This call takes no cancellation token, so a search cannot be cancelled from here.
             // The term is passed exactly as given.
-            var result = await _httpService.GetAsync(endpointUrl, centreSearchParam);
+            var result = await _httpService.GetAsync(endpointUrl, centreSearchParam, true, CancellationToken.None);
 
             var deserializedResult = JsonConvert.DeserializeObject<GetCentresQueryResponse>(result);
 
@@ -136,7 +136,7 @@ namespace Enhanced.Mobile.Forms.Services
             var endpointUri = new Uri(new Uri(_configuration.ParentsApiBaseUri),
                 $"api/v1/providers/{providerId}/services/{serviceId}/FamilyProviders/LinkFamilyByCentre").ToString();
 
-            var result = await _httpService.PostAsync(endpointUri, false);
+            var result = await _httpService.PostAsync(endpointUri, null, false, CancellationToken.None);
 
             var deserializedResult = JsonConvert.DeserializeObject<LinkFamilyByCentreResultDto>(result);
 
@@ -164,7 +164,7 @@ namespace Enhanced.Mobile.Forms.Services
                 };
 
                 var response =
-                    await _httpService.GetAsync(endpointUri.ToString(), parameters, cancellationToken: cancellationToken);
+                    await _httpService.GetAsync(endpointUri.ToString(), parameters, true, cancellationToken: cancellationToken);
 
                 var deserializedResult = JsonConvert.DeserializeObject<GetPaymentDetailsDto>(response);
 
@@ -181,7 +181,7 @@ namespace Enhanced.Mobile.Forms.Services
             var endpointUri = new Uri(new Uri(_configuration.ParentsApiBaseUri),
                 $"/api/v1/providers/{providerId}/services/{serviceId}/families/{familyId}/payments/billingTerms");
 
-            var response = await _httpService.GetAsync(endpointUri.ToString(), false);
+            var response = await _httpService.GetAsync(endpointUri.ToString(), null, false, CancellationToken.None);
             var deserializedResult = JsonConvert.DeserializeObject<GetBillingTermResultDto>(response);
 
             return deserializedResult;
@@ -192,7 +192,7 @@ namespace Enhanced.Mobile.Forms.Services
             var endpointUri = new Uri(new Uri(_configuration.ParentsApiBaseUri),
                 $"/api/v1/centres/providers/{providerId}/services/{serviceId}/DirectDebitConfig");
 
-            var response = await _httpService.GetAsync(endpointUri.ToString(), false);
+            var response = await _httpService.GetAsync(endpointUri.ToString(), null, false, CancellationToken.None);
             var deserializedResult = JsonConvert.DeserializeObject<GetDirectDebitConfigResponseDto>(response);
 
             return deserializedResult;
@@ -220,7 +220,7 @@ namespace Enhanced.Mobile.Forms.Services
                 FailureRedirect = dto.FailureRedirect
             };
 
-            var response = await _httpService.GetAsync(endpointUri.ToString(), parameters);
+            var response = await _httpService.GetAsync(endpointUri.ToString(), parameters, true, CancellationToken.None);
             var deserializedResult = JsonConvert.DeserializeObject<GetDirectDebitRequestUrlDto>(response);
 
             return deserializedResult.DirectDebitRequestUrl;
@@ -240,7 +240,7 @@ namespace Enhanced.Mobile.Forms.Services
                 PaymentGatewayAccountId = paymentGatewayAccountId
             };
 
-            var response = await _httpService.GetAsync(endpointUri.ToString(), parameters, cancellationToken: token);
+            var response = await _httpService.GetAsync(endpointUri.ToString(), parameters, true, cancellationToken: token);
             var deserializedResult = JsonConvert.DeserializeObject<GetDirectDebitRequestUrlDto>(response);
 
             return deserializedResult.DirectDebitRequestUrl;
@@ -258,7 +258,7 @@ namespace Enhanced.Mobile.Forms.Services
             };
 
             // The response body is not read. Success is whatever PostJsonAsync treats as success.
-            await _httpService.PostJsonAsync(endpointUri.ToString(), parameters);
+            await _httpService.PostJsonAsync(endpointUri.ToString(), parameters, true, CancellationToken.None);
         }
     }
 }

@@ -37,9 +37,10 @@ namespace Enhanced.Mobile.Forms.Services
 
         public bool FailedToGetServices { get; set; }
 
-        public UserService(IParentsService parentsService)
+        public UserService(IParentsService parentsService, IAnalyticsReporter analyticsReporter)
         {
             _parentsService = parentsService;
+            _analyticsReporter = analyticsReporter;
         }
 
         public async Task RefreshServices(CancellationToken cancellationToken)

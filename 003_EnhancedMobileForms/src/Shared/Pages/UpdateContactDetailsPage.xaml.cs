@@ -2,7 +2,6 @@ using System;
 using Acr.UserDialogs;
 using Enhanced.Mobile.Forms.Infrastructure;
 using Enhanced.Mobile.Forms.Resources.Localisation;
-using Enhanced.Mobile.Forms.Shared.Contracts.Navigation;
 using Enhanced.Mobile.Forms.Shared.Models;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;
@@ -87,7 +86,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages
                     // Awaited first so the page closes only after the user dismisses the
                     // confirmation.
                     await UserDialogs.Instance.AlertAsync(AppResources.UpdateContactDetails_Save_SuccessMesage);
-                    await ViewModel._navigationService.PopModalAsync();
+                    await ViewModel._navigationService.PopModalAsync(default);
                 }
             }
             catch

@@ -15,7 +15,6 @@ using Enhanced.Mobile.Forms.Infrastructure;
 using Enhanced.Mobile.Forms.Resources.Localisation;
 using Enhanced.Mobile.Forms.Services;
 using Enhanced.Mobile.Forms.Shared.Converters;
-using Enhanced.Mobile.Forms.Shared.MessageTransfer.Notification;
 using Enhanced.Mobile.Forms.Shared.Parameters;
 using IdentityModel.Client;
 using Xamarin.Essentials;
@@ -465,7 +464,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                     casualBookingYear: _signInViewModelParameters.CasualBookingYear,
                     casualBookingMonth: _signInViewModelParameters.CasualBookingMonth,
                     casualBookingDay: _signInViewModelParameters.CasualBookingDay,
-                    send: true);
+                    backgroundNotification: true);
             }
         }
 

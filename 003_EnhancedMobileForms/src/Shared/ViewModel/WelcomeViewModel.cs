@@ -29,7 +29,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
         {
             // Signs out through the authentication service directly, not by navigating to the
             // "SignOut" drawer view.
-            await _authenticationService.SignOut();
+            await _authenticationService.SignOut(default);
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Forms.Infrastructure;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,9 +24,44 @@ namespace Enhanced.Mobile.Forms.Shared.Controls.Contacts
             // The views built above use their own converter instance, so this entry only serves
             // lookups made by key.
             Resources.Add("HasStringValueConverter", new HasStringValueConverter());
-            // All bindings above name their source explicitly, so they do not depend on this
-            // context.
-            BindingContext = this;
+            // All bindings above name their source explicitly, so the control keeps the binding
+            // context of its page, which its callers' bindings (Contact="{Binding Contact}") use.
+        }
+
+        public static readonly BindableProperty ContactProperty =
+            BindableProperty.Create(nameof(Contact), typeof(ContactDto), typeof(ContactDetailControl));
+
+        public static readonly BindableProperty EditContactCommandProperty =
+            BindableProperty.Create(nameof(EditContactCommand), typeof(ICommand), typeof(ContactDetailControl));
+
+        public static readonly BindableProperty EmailTappedCommandProperty =
+            BindableProperty.Create(nameof(EmailTappedCommand), typeof(ICommand), typeof(ContactDetailControl));
+
+        public static readonly BindableProperty PhoneNumberTappedCommandProperty =
+            BindableProperty.Create(nameof(PhoneNumberTappedCommand), typeof(ICommand), typeof(ContactDetailControl));
+
+        public ContactDto Contact
+        {
+            get => (ContactDto)GetValue(ContactProperty);
+            set => SetValue(ContactProperty, value);
+        }
+
+        public ICommand EditContactCommand
+        {
+            get => (ICommand)GetValue(EditContactCommandProperty);
+            set => SetValue(EditContactCommandProperty, value);
+        }
+
+        public ICommand EmailTappedCommand
+        {
+            get => (ICommand)GetValue(EmailTappedCommandProperty);
+            set => SetValue(EmailTappedCommandProperty, value);
+        }
+
+        public ICommand PhoneNumberTappedCommand
+        {
+            get => (ICommand)GetValue(PhoneNumberTappedCommandProperty);
+            set => SetValue(PhoneNumberTappedCommandProperty, value);
         }
 
         private void InitializeComponent()

@@ -21,7 +21,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages.Billing
 		{
 			InitializeComponent();
 
-			MessagingCenter.Subscribe<UpdatePaymentDetailsViewModel>(this, "PaymentMethodDetailsUpdated", async (sender) =>
+			MessagingCenter.Subscribe<Shared.ViewModel.Billing.UpdatePaymentDetailsViewModel>(this, "PaymentMethodDetailsUpdated", async (sender) =>
 			{
 				_refreshParameters = sender.PaymentDetailsParameters;
 			});

@@ -7,7 +7,6 @@ using Enhanced.Mobile.Forms.Shared.ViewModel.Billing;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Forms.Infrastructure;
-using Enhanced.Mobile.Forms.BusinessLogic;
 
 namespace Enhanced.Mobile.Forms.Shared.Pages.Billing
 {
@@ -30,7 +29,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages.Billing
             if (e.SelectedItem is ContactDto item)
                 await ViewModel.NavigateToContactBillingForm(item);
 
-            ((ListView)sender).SelectedItem = null;
+            ((Xamarin.Forms.ListView)sender).SelectedItem = null;
         }
 
         private async void UseNewButton_OnClicked(object sender, EventArgs e)

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Enhanced.Mobile.Forms.Shared.Pages.Centres
 {
-    [XamlFilePath(@"Shared\Pages\Centres\AddCentrePage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddCentrePage : ContentPage, IViewModelPage<AddCentreViewModel>
     {

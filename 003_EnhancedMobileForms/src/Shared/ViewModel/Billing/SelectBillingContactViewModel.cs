@@ -114,7 +114,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
             try
             {
                 var contactDetail = await _parentsService.GetContacts(
-                    billing.ProviderId, billing.ServiceId, billing.FamilyId);
+                    billing.ProviderId, billing.ServiceId, billing.FamilyId, default);
 
                 // The existing collection is cleared and refilled, not replaced, so bound views
                 // keep the same instance and get per-item change events.

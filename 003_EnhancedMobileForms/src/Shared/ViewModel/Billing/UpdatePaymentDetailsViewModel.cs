@@ -288,7 +288,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
         {
             // The pop happens before the message is sent. Subscribers must use this view model
             // type as the sender to receive it.
-            await _navigationService.PopAsync();
+            await _navigationService.PopAsync(CancellationToken.None);
             MessagingCenter.Send(this, nameof(PaymentDetailsUpdatedEvent.PaymentMethodDetailsUpdated));
         }
 

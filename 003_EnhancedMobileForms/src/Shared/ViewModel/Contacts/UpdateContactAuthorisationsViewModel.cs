@@ -119,7 +119,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
                     this.FamilyServiceContact.ServiceId,
                     this.FamilyServiceContact.FamilyId,
                     this.FamilyServiceContact.Contact.ContactId,
-                    this.ChildAuthorisations);
+                    this.ChildAuthorisations, default);
 
                 // Analytics and the message are sent only after the service call succeeds.
                 this._analyticsReporter.ReportEvent("Contact Authorisations Updated Tapped");
