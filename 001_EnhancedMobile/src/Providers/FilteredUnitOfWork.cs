@@ -10,7 +10,6 @@ using Enhanced.Mobile.Forms.Contracts;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Messages;
 using Enhanced.Mobile.Models;
-using Enhanced.Mobile.Settings;
 using MoreLinq;
 using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;
@@ -26,7 +25,7 @@ namespace Enhanced.Mobile.Providers
 
         private readonly IAuthenticationService _authenticationService;
         private readonly IExceptionService _exceptionService;
-        private readonly ObvitroContentAvailableService _obvitroContentAvailableService;
+        private readonly IObvitroContentAvailableService _obvitroContentAvailableService;
         private readonly IPreferenceService _preferenceService;
         private readonly IUnitOfWork _unitOfWork;
         private readonly IMvxLog _log;
@@ -44,7 +43,7 @@ namespace Enhanced.Mobile.Providers
         public FilteredUnitOfWork(
             IAuthenticationService authenticationService,
             IExceptionService exceptionService,
-            ObvitroContentAvailableService obvitroContentAvailableService,
+            IObvitroContentAvailableService obvitroContentAvailableService,
             IPreferenceService preferenceService,
             IUnitOfWork unitOfWork,
             IMvxLog log,

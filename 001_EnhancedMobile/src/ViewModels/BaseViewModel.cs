@@ -9,6 +9,7 @@ namespace Enhanced.Mobile.ViewModels
     using Enhanced.Mobile.Forms.Analytics;
     using Enhanced.Mobile.PresentationHints;
 
+    using MvvmCross;
     using MvvmCross.Navigation;
     using MvvmCross.Presenters.Hints;
     using MvvmCross.ViewModels;
@@ -23,13 +24,12 @@ namespace Enhanced.Mobile.ViewModels
         /// <summary>
         /// Mvx Navigation Service.
         /// </summary>
-        private readonly Lazy<IMvxNavigationService> _lazyMvxNavigationService;
+        private readonly Lazy<IMvxNavigationService> _lazyMvxNavigationService = new Lazy<IMvxNavigationService>(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>());
 
         /// <summary>
-        /// Resolved lazily like the navigation service; how these Lazy fields are set up lies
-        /// outside this code.
+        /// Resolved lazily like the navigation service.
         /// </summary>
-        private readonly Lazy<IAnalyticsReporter> _lazyAnalyticsReporter;
+        private readonly Lazy<IAnalyticsReporter> _lazyAnalyticsReporter = new Lazy<IAnalyticsReporter>(() => Mvx.IoCProvider.Resolve<IAnalyticsReporter>());
 
         /// <summary>
         /// Mvx Navigation Service used for testing.

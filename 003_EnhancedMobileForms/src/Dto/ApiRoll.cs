@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 namespace Enhanced.Mobile.Forms.Dto
@@ -25,6 +26,7 @@ namespace Enhanced.Mobile.Forms.Dto
         [Required] public virtual bool OverrideServiceCasualBookingSettings { get; set; }
         [Required] public virtual bool OverrideServicePermanentBookingSettings { get; set; }
         public virtual int? PermanentBookingCancellationNoticePeriod { get; set; }
+        public virtual List<BookingPattern> BookingPatterns { get; set; }
 
         #endregion
     }

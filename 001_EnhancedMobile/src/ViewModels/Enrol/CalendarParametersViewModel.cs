@@ -1,5 +1,4 @@
 using System;
-using Enhanced.Mobile.Core.ViewModels;
 using Enhanced.Mobile.Forms.Dto;
 using NodaTime;
 

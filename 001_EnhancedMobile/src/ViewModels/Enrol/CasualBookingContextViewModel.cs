@@ -1,6 +1,5 @@
 using Enhanced.Mobile.Attributes;
 using Enhanced.Mobile.Extensions;
-using Enhanced.Mobile.Forms.ViewModels.Base;
 using Enhanced.Mobile.Forms.Contracts;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Infrastructure;

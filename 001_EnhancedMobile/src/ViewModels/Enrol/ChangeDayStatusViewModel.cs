@@ -1,7 +1,5 @@
 using Enhanced.Mobile.Extensions;
 using Enhanced.Mobile.Forms.Attributes;
-using Enhanced.Mobile.Forms.Extensions;
-using Enhanced.Mobile.Forms.ViewModels.Base;
 using Enhanced.Mobile.Forms.Contracts;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Infrastructure;
@@ -25,7 +23,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using ApiRollAvailability = Enhanced.Mobile.Forms.Dto.ApiRollAvailability;
 
 namespace Enhanced.Mobile.ViewModels.Enrol
 {
@@ -88,9 +85,9 @@ namespace Enhanced.Mobile.ViewModels.Enrol
         /// </summary>
         private static readonly IDictionary<ChangeAction, FeeVariant?> FeeVariants = new Dictionary<ChangeAction, FeeVariant?>
         {
-            [ChangeAction.Absent] = FeeVariant.StandardFee,
+            [ChangeAction.Absent] = FeeVariant.StdAbs,
             [ChangeAction.Cancel] = null,
-            [ChangeAction.Create] = FeeVariant.StandardRate,
+            [ChangeAction.Create] = FeeVariant.Normal,
         };
 
         private static readonly IDictionary<ChangeAction, string> Texts = new Dictionary<ChangeAction, string>

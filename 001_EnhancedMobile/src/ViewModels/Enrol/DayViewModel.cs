@@ -142,6 +142,9 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             Opacity = GetEnabled(serviceZonedDateTime) ? 1f : 0.5f;
             var dayStatus = GetDayStatus(serviceZonedDateTime);
             BackgroundColor = BackgroundColors[dayStatus];
+            RaisePropertyChanged(() => IsToday);
+            RaisePropertyChanged(() => Opacity);
+            RaisePropertyChanged(() => BackgroundColor);
         }
 
         private DayStatus GetDayStatus(ZonedDateTime serviceZonedDateTime)
@@ -208,7 +211,7 @@ namespace Enhanced.Mobile.ViewModels.Enrol
                 .InZoneLeniently(serviceZonedDateTime.Zone);
             switch (TimeRestrictionType)
             {
-                case CasualBookingTimeRestrictionType.HoursBefore:
+                case CasualBookingTimeRestrictionType.DisallowBookingHoursBeforeSessionTime:
                     if (OpenFrom == null)
                         return true;
                     var hoursMinutes = new TimeSpan(
@@ -230,7 +233,7 @@ namespace Enhanced.Mobile.ViewModels.Enrol
                     // Compares local wall-clock values only, so the offsets of the two times play
                     // no part.
                     return ZonedDateTime.Comparer.Local.Compare(availableZonedDateTime, serviceZonedDateTime) >= 0;
-                case CasualBookingTimeRestrictionType.DaysBefore:
+                case CasualBookingTimeRestrictionType.DisallowBookingOnOrBeforeSessionDay:
                     if (DisallowedAfterTime == null)
                         return true;
                     var timeSpan = DisallowedAfterTime.Value;

@@ -27,6 +27,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
             Small,
             Medium,
             Large,
+            XLarge,
         }
         
         /// <summary>

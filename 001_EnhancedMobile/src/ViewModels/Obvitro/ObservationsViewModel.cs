@@ -101,7 +101,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 
 			// While a search is active the list is left alone; the Refreshed handler rebuilds the
 			// filtered results instead, since list indices no longer match the source.
-			_filteredUnitOfWork.FilteredObservations.CollectionChanged += (_, eventArgs) =>
+			((INotifyCollectionChanged) _filteredUnitOfWork.FilteredObservations).CollectionChanged += (_, eventArgs) =>
 			{
 				if (!string.IsNullOrWhiteSpace(_searchText)) return; // Only update it via the UI.
 

@@ -446,7 +446,7 @@ namespace Enhanced.Mobile.ViewModels.Shared
             // The sign-in screen is pushed without waiting for it to finish, and the subscriptions
             // are released straight away. DisposeSubscriptions runs again on ViewDestroy, so
             // Dispose on these subscriptions has to cope with being called twice.
-            _navigationService.PushModalAsync<SignInViewModelV2>();
+            _navigationService.PushModalAsync<SignInViewModelV2>(string.Empty);
             DisposeSubscriptions();
         }
 
@@ -521,7 +521,7 @@ namespace Enhanced.Mobile.ViewModels.Shared
 
         private async Task ShowHome(CancellationToken cancellationToken)
         {
-            await _navigationService.SetRootAsync<HomeViewModel>(addToBackstack: true, cancellationToken: cancellationToken);
+            await _navigationService.SetRootAsync<HomeViewModel>(showMenu: true, addToBackStack: true, cancellationToken: cancellationToken);
         }
 
         private async Task ShowSessions(CancellationToken cancellationToken)
@@ -576,7 +576,7 @@ namespace Enhanced.Mobile.ViewModels.Shared
 
                 if (HasPaymentDetailsResult.HasPaymentMethodDetails)
                 {
-                    await _navigationService.SetRootAsync<PaymentDetailListingViewModel>(addToBackstack: true, cancellationToken: cancellationToken);
+                    await _navigationService.SetRootAsync<PaymentDetailListingViewModel>(showMenu: true, addToBackStack: true, cancellationToken: cancellationToken);
                 }
                 else
                 {
@@ -586,18 +586,18 @@ namespace Enhanced.Mobile.ViewModels.Shared
             }
             else
             {
-                await _navigationService.SetRootAsync<BillingDetailListingViewModel>(addToBackstack: true, cancellationToken: cancellationToken);
+                await _navigationService.SetRootAsync<BillingDetailListingViewModel>(showMenu: true, addToBackStack: true, cancellationToken: cancellationToken);
             }
         }
 
         private async Task ShowCentres(CancellationToken cancellationToken)
         {
-            await _navigationService.SetRootAsync<CentreDetailListingViewModel, CentreDetailListingParameters>(new CentreDetailListingParameters { AddCentre = true }, addToBackstack: true, cancellationToken: cancellationToken);
+            await _navigationService.SetRootAsync<CentreDetailListingViewModel, CentreDetailListingParameters>(new CentreDetailListingParameters { AddCentre = true }, showMenu: true, addToBackStack: true, cancellationToken: cancellationToken);
         }
 
         private async Task ShowContacts(CancellationToken cancellationToken)
         {
-            await _navigationService.SetRootAsync<ContactListingViewModel>(addToBackstack: true, cancellationToken: cancellationToken);
+            await _navigationService.SetRootAsync<ContactListingViewModel>(showMenu: true, addToBackStack: true, cancellationToken: cancellationToken);
         }
 
         private async Task ShowSettings(CancellationToken cancellationToken)

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using Enhanced.Mobile.Forms.Attributes;
-using Enhanced.Mobile.Forms.Messages;
 using Enhanced.Mobile.Infrastructure;
 using Enhanced.Mobile.Messages;
 using Enhanced.Mobile.Models;
