@@ -6,7 +6,7 @@ namespace Enhanced.Mobile.Android {
 	/// <summary>Auto-generated class from a resource file. DO NOT EDIT.</summary>
 	public partial class Resource {
 		
-		public class Layout {
+		public partial class Layout {
 			
 			// aapt resource value: 0x7f030000
 			public const int abc_action_bar_title_item = 2130903040;

@@ -5,7 +5,7 @@ namespace Enhanced.Mobile.Android {
 	
 	public partial class Resource {
 		
-		public class Drawable {
+		public partial class Drawable {
 			
 			public const int abc_ab_share_pack_mtrl_alpha = 2130837504;
 			
@@ -425,7 +425,7 @@ namespace Enhanced.Mobile.Android {
 			}
 		}
 		
-		public class Id {
+		public partial class Id {
 			
 			public const int ALT = 2131558467;
 			

@@ -26,3 +26,5 @@ using Enhanced.Mobile.XamarinFormsIntegration;
 // first sign-in.
 [assembly: EagerResolve(typeof(IPushNotificationService))]
 [assembly: EagerResolve(typeof(IFilteredUnitOfWork))]
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Enhanced.Mobile.Tests")]

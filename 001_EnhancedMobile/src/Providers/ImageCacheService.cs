@@ -43,7 +43,7 @@ namespace Enhanced.Mobile.Providers
             var nativePath = _fileStore.NativePath(imagePath);
             // The query marker is added to the file URI. Its meaning comes from whatever consumes
             // the URI, not from this class.
-            var uriBuilder = new UriBuilder(nativePath) { Query = "loadedSynchronously" };
+            var uriBuilder = new UriBuilder(new Uri(nativePath, UriKind.Absolute)) { Query = "loadedSynchronously" };
 
             return uriBuilder.Uri;
         }
