@@ -41,7 +41,8 @@ namespace ParentsApi
             };
             var gateway = new Gateway(store, TimeSpan.FromSeconds(configuration.GetValue("TokenLifetimeSeconds", 3600)));
             builder.Services.AddSingleton(store).AddSingleton(gateway);
-            builder.Services.AddControllers().AddOData(options => options.Select().Filter().Expand().OrderBy().Count().SetMaxTop(1000)
+            // The controllers' assemblies are named, so they are found also when another program (a test) hosts this one.
+            builder.Services.AddControllers().AddApplicationPart(typeof(Program).Assembly).AddApplicationPart(typeof(Microsoft.AspNetCore.OData.Routing.Controllers.MetadataController).Assembly).AddOData(options => options.Select().Filter().Expand().OrderBy().Count().SetMaxTop(1000)
                 .AddRouteComponents(ODataSets.RoutePrefix, ODataSets.Model()));
 
             var app = builder.Build();

@@ -1,8 +1,10 @@
 // Stand-in for Acr.UserDialogs' UserDialogs: Init takes the host (an Android activity in the app)
-// and Instance shows alerts. Nobody is there to read an alert, so each one is recorded in Alerts
-// (for tests and logs), written to the log and answered at once, as if its OK button was pressed.
+// and Instance shows alerts and action sheets. Nobody is there to read them, so each one is
+// recorded in Alerts (for tests and logs), written to the log and answered at once, as if its OK
+// button (an action sheet's first button) was pressed.
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Acr.UserDialogs
@@ -11,7 +13,10 @@ namespace Acr.UserDialogs
     {
         void Alert(string message, string title);
 
-        Task AlertAsync(string message);
+        Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null);
+
+        /// <summary>The text of the button pressed.</summary>
+        Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons);
     }
 
     public class AlertRecord
@@ -64,10 +69,20 @@ namespace Acr.UserDialogs
                 Trace.WriteLine($"Alert: {title}: {message}", "UserDialogs");
             }
 
-            public Task AlertAsync(string message)
+            public Task AlertAsync(string message, string title = null, string okText = null, CancellationToken? cancelToken = null)
             {
-                Alert(message, null);
+                Alert(message, title);
                 return Task.CompletedTask;
+            }
+
+            public Task<string> ActionSheetAsync(string title, string cancel, string destructive, CancellationToken? cancelToken = null, params string[] buttons)
+            {
+                var choices = new List<string>(buttons);
+                choices.Add(destructive);
+                choices.Add(cancel);
+                choices.RemoveAll(string.IsNullOrEmpty);
+                Alert(string.Join(" | ", choices), title);
+                return Task.FromResult(choices.Count > 0 ? choices[0] : null);
             }
         }
     }

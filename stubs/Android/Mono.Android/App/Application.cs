@@ -130,6 +130,14 @@ namespace Android.App
             set => s_packageName = value;
         }
 
+        /// <summary>The app's version name: the manifest's android:versionName, else "1.0".</summary>
+        public static string VersionName => (string)Content.Res.ResourceStore.Manifest?.Root?.Attribute(AndroidXml + "versionName") ?? "1.0";
+
+        /// <summary>The app's version code: the manifest's android:versionCode, else 1.</summary>
+        public static int VersionCode => (int?)Content.Res.ResourceStore.Manifest?.Root?.Attribute(AndroidXml + "versionCode") ?? 1;
+
+        private static readonly XNamespace AndroidXml = "http://schemas.android.com/apk/res/android";
+
         /// <summary>How the user answers runtime permission requests: true taps "Allow".</summary>
         public static bool AnswerPermissionRequests { get; set; } = true;
 
