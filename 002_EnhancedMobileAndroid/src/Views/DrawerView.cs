@@ -19,7 +19,6 @@ using Enhanced.Mobile.Android.ValueConverters;
 using Enhanced.Mobile.Forms.Contracts;
 using Enhanced.Mobile.PresentationHints;
 using Enhanced.Mobile.Resources.Shared;
-using Enhanced.Mobile.ViewModels.Base;
 using Enhanced.Mobile.ViewModels.Shared;
 using Humanizer;
 using MvvmCross;
@@ -184,7 +183,7 @@ namespace Enhanced.Mobile.Android.Views
             intent.AddFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
             intent.SetAction(Intent.ActionMain);
 
-            var bundle = new Bundle();
+            var bundle = new PersistableBundle();
             // The type is nested in its own bundle under the "shortcut" extra, so the launch side
             // must read the bundle first and then the string inside it.
             bundle.PutString("type", type);

@@ -14,7 +14,6 @@ using MvvmCross.Platforms.Android.Views;
 using Xamarin.Essentials;
 using Java.Lang;
 using Android.Support.V7.Widget;
-using Enhanced.Mobile.Android.Controls.SchedulingCalendar;
 using Android.Views;
 
 namespace Enhanced.Mobile.Android.Views

@@ -18,7 +18,6 @@ using Enhanced.Mobile.Android.ValueConverters;
 using Enhanced.Mobile.ValueConverters;
 using Enhanced.Mobile.ViewModels;
 using Enhanced.Mobile.ViewModels.Obvitro;
-using Enhanced.Mobile.ViewModels.Validation;
 
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
@@ -34,7 +33,7 @@ using ColorA = Android.Graphics.Color;
 
 namespace Enhanced.Mobile.Android.Controls.Adapters
 {
-    using ViewModels.Enrol.LegendViewModel;
+    using static ViewModels.Enrol.LegendViewModel;
 
     /// <summary>
     /// Flattens table sections into one row list and picks a view holder per row type. The view

@@ -8,7 +8,6 @@ using Android.Support.V4.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Enhanced.Mobile.Android.Controls.Calendar.Android;
 using Enhanced.Mobile.ViewModels.Enrol;
 using MvvmCross.WeakSubscription;
 

@@ -98,7 +98,7 @@ namespace Enhanced.Mobile.Android.Controls.Calendar
             if (isToday == false)
             {
                 // Days other than today get the shared background selector on the cell.
-                using (var selector = ContextCompat.GetDrawable(Application.Context, Resource.Drawable.background))
+                using (var selector = ContextCompat.GetDrawable(global::Android.App.Application.Context, Resource.Drawable.background))
                 {
                     Background = selector;
                 }
@@ -111,7 +111,7 @@ namespace Enhanced.Mobile.Android.Controls.Calendar
             // Light booking colours on today's full cell need dark text; in every other case the
             // text is white.
             var isDark = isToday && (color == Colors.CasualBooking || color == Colors.Full) ;
-            var textColor = new Color(ContextCompat.GetColor(Application.Context, isDark ? Resource.Color.primary_dark : Resource.Color.white));
+            var textColor = new Color(ContextCompat.GetColor(global::Android.App.Application.Context, isDark ? Resource.Color.primary_dark : Resource.Color.white));
             DateText.SetTextColor(textColor);
         }
 

@@ -4,7 +4,6 @@ using Android.Animation;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using Enhanced.Mobile.Android.Controls.Calendar.Android;
 using Enhanced.Mobile.ViewModels.Enrol;
 
 namespace Enhanced.Mobile.Android.Controls.Calendar

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Android.Content;
 using Android.Widget;
-using Enhanced.Mobile.Android.Controls.Calendar.Android;
 using Enhanced.Mobile.ViewModels.Enrol;
 using MvvmCross.Binding.BindingContext;
 

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Support.V7.Widget;
 using Android.Text;
 using Android.Widget;
-using Enhanced.Mobile.Android.Resources.Layouts;
 using Enhanced.Mobile.Android.ValueConverters;
 using Enhanced.Mobile.Android.Views.Base;
 using Enhanced.Mobile.ViewModels.Obvitro;

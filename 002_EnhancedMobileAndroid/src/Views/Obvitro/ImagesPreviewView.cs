@@ -118,7 +118,7 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
             }
 
             var fileLocation = new Java.IO.File(selectedImageViewModel.ImageUri.AbsolutePath);
-            var imageUri = FileProvider.GetUriForFile(Activity, $"{Application.Context.PackageName}.fileprovider", fileLocation);
+            var imageUri = FileProvider.GetUriForFile(Activity, $"{(global::Android.App.Application.Context.PackageName)}.fileprovider", fileLocation);
 
             var intent = new Intent(Intent.ActionSend);
             intent.SetType("image/*");
@@ -233,7 +233,7 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
             var intent = new Intent(Intent.ActionView);
             intent.SetDataAndType(uri, "image/*");
             builder.SetContentIntent(PendingIntent.GetActivity(Activity, 0, intent, PendingIntentFlags.OneShot));
-            var manager = Application.Context.GetSystemService(global::Android.Content.Context.NotificationService) as NotificationManager;
+            var manager = global::Android.App.Application.Context.GetSystemService(global::Android.Content.Context.NotificationService) as NotificationManager;
             manager.Notify(path.GetHashCode(), builder.Build());
         }
 

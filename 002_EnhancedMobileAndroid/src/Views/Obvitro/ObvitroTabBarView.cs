@@ -6,7 +6,6 @@ using Android.Util;
 using DK.Ostebaronen.Droid.ViewPagerIndicator;
 using Enhanced.Mobile.Android.Controls;
 using Enhanced.Mobile.Android.Controls.Adapters;
-using Enhanced.Mobile.Android.Resources.Layouts;
 using Enhanced.Mobile.Android.Views.Base;
 using Enhanced.Mobile.PresentationHints;
 using Enhanced.Mobile.Resources.Obvitro;
@@ -29,7 +28,7 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
             // Tab tags come from the ObvitroTab enum names, so a presentation hint can select a tab
             // by that name; the filters tab uses a literal tag instead.
             AddTab<DailyJournalsView>(ShowObvitroTabPresentationHint.ObvitroTab.DailyJournals.ToString(), ObvitroTabBarViewModelResources.DailyJournals, FontAwesome.Book, args, ViewModel.DailyJournalsViewModel);
-            AddTab<ObservationsView>(ShowObvitroTabPresentationHint.ObvitroTab.Obvitro.ToString(), ObvitroTabBarViewModelResources.Observations, FontAwesome.Eye, args, ViewModel.ObservationsViewModel);
+            AddTab<ObservationsView>(ShowObvitroTabPresentationHint.ObvitroTab.Observations.ToString(), ObvitroTabBarViewModelResources.Observations, FontAwesome.Eye, args, ViewModel.ObservationsViewModel);
             AddTab<ImagesCollectionView>(ShowObvitroTabPresentationHint.ObvitroTab.Images.ToString(), ObvitroTabBarViewModelResources.Images, FontAwesome.Picture, args, ViewModel.ImagesCollectionViewModel);
 
             AddTab<FiltersView>("Filters", ObvitroTabBarViewModelResources.Filters, FontAwesome.Filter, args, ViewModel.FiltersViewModel);
