@@ -1,0 +1,80 @@
+using System.Linq;
+using Android.App;
+using Enhanced.Mobile.Android.Views;
+using Enhanced.Mobile.Forms.Contracts;
+using MvvmCross;
+using Enhanced.Mobile.Forms.Shared.Pages;
+using Enhanced.Mobile.Forms.Shared.ViewModel;
+using Xunit;
+
+namespace Enhanced.Mobile.Tests.Android
+{
+    public class SignInTests
+    {
+        public const string Parent = "amelia.citizen@example.com";
+        public const string Password = "Acorns#2024";
+
+        /// <summary>
+        /// Starts the app and signs the parent in through the gateway's form, unless the app signs
+        /// that parent in by itself; another parent is signed out first.
+        /// </summary>
+        public static HomePage SignInToHome(string userName = Parent, string password = Password)
+        {
+            TestApp.Start();
+            var shown = TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? SignInForm(), "home page or sign-in form");
+            if (shown is HomePage home)
+            {
+                var signedIn = Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername().GetAwaiter().GetResult();
+                if (string.Equals(signedIn, userName, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    return home;
+                }
+
+                ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
+                shown = TestApp.WaitFor(SignInForm, "sign-in form");
+            }
+
+            Assert.Null(TestApp.SignIn((SignInPage)shown, userName, password));
+            return TestApp.WaitFor(TestApp.Shown<HomePage>, "home page");
+        }
+
+        [Fact]
+        public void A_parent_signs_in_to_the_home_tiles_and_a_second_start_needs_no_form()
+        {
+            var home = SignInToHome();
+
+            Assert.IsType<DrawerView>(ActivityStack.Top);
+            var tiles = ((HomeViewModel)home.BindingContext).MenuItems.Select(item => item.MenuTitle);
+            Assert.Equal(new[] { "Bookings", "Daily Journals", "Observations", "Images", "Centres", "Contacts" }, tiles);
+
+            TestApp.Start();
+            TestApp.WaitFor(TestApp.Shown<HomePage>, "home page without the form");
+        }
+
+        /// <summary>Starts the app and, when it signs in by itself, signs out from the home page.</summary>
+        public static SignInPage StartSignedOut()
+        {
+            TestApp.Start();
+            if (TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? SignInForm(), "home page or sign-in form") is HomePage home)
+            {
+                ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
+            }
+
+            return TestApp.WaitFor(SignInForm, "sign-in form");
+        }
+
+        private static SignInPage SignInForm() =>
+            TestApp.Shown<SignInPage>() is SignInPage page && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null;
+
+        [Fact]
+        public void A_wrong_password_keeps_the_sign_in_page_with_the_gateways_error()
+        {
+            var signIn = StartSignedOut();
+
+            var answer = TestApp.SignIn(signIn, "linh.nguyen@example.com", "wrong");
+
+            Assert.Contains("incorrect", answer);
+            Assert.Same(signIn, TestApp.Shown<SignInPage>());
+        }
+    }
+}
