@@ -92,6 +92,8 @@ namespace Enhanced.Mobile.Android
 
 			Xamarin.Essentials.Platform.Init(this, bundle); // add this line to your code, it may also be called: bundle
             Xamarin.Forms.Forms.Init(this, bundle);
+            // The Forms pages are embedded, so the app's resources (App.xaml) come from an App made here.
+            Xamarin.Forms.Application.Current = new Enhanced.Mobile.Forms.App();
             ContainerSetup.Configure();
 
             UserDialogs.Init(this);

@@ -1,7 +1,8 @@
 // Stand-in for the provider's identity gateway: an OAuth 2.0 authorization-code flow for the seeded
 // parents. The authorize address serves a plain sign-in form (#logonIdentifier, #password); a
 // right password redirects to the app's redirect_uri with code and state; the token endpoint
-// exchanges a code or a refresh token; end-session and revocation end a sign-in's tokens.
+// exchanges a code or a refresh token; end-session ends a sign-in's refresh token (its access
+// tokens run to their expiry) and revocation ends all its tokens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +116,7 @@ namespace ParentsApi
                 lock (_store.Gate)
                 {
                     var sid = ReadIdToken(idToken)?["sid"]?.ToString();
-                    EndSession(s => s.Id == sid);
+                    EndSession(s => s.Id == sid, false);
                 }
 
                 if (parameters.TryGetValue("post_logout_redirect_uri", out var redirect) && Uri.IsWellFormedUriString(redirect, UriKind.Absolute))
@@ -295,9 +296,13 @@ namespace ParentsApi
             }
         }
 
-        private void EndSession(Func<Session, bool> which)
+        /// <summary>
+        /// Ends the refresh tokens of the sessions named, and with accessTokens their access tokens
+        /// too (end-session leaves those to run to their expiry, as real gateways do).
+        /// </summary>
+        private void EndSession(Func<Session, bool> which, bool accessTokens = true)
         {
-            foreach (var token in _accessTokens.Where(t => which(t.Value.Session)).Select(t => t.Key).ToList())
+            foreach (var token in _accessTokens.Where(t => accessTokens && which(t.Value.Session)).Select(t => t.Key).ToList())
             {
                 _accessTokens.Remove(token);
             }

@@ -89,7 +89,7 @@ namespace ParentsApi
                 DatabaseId = o.DatabaseId, ObservationId = o.ObservationId, Date = o.Date, Title = o.Title, Status = o.Status, Observations = o.Observations,
                 Reflection = o.Reflection, IntentionalTeaching = o.IntentionalTeaching, Roll = o.Roll, Images = o.Images,
                 Children = o.Children.Where(children.Contains).ToList(),
-                FrameworkSectionItems = o.FrameworkSectionItems.Where(f => children.Contains(f.Child)).ToList(),
+                FrameworkSectionItems = o.FrameworkSectionItems.Where(f => f.Child == null || children.Contains(f.Child)).ToList(),
             });
         });
 

@@ -8,6 +8,7 @@ namespace Enhanced.Mobile.Exceptions
     public class MinimumAppVersionException : Exception
     {
         public MinimumAppVersionException()
+            : base("This version of the app is no longer supported. Please update the app to continue.")
         {
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Enhanced.Mobile.Forms.Dto
 {
@@ -37,6 +38,16 @@ namespace Enhanced.Mobile.Forms.Dto
         public string WorkPhone { get; set; }
 
         public AddressDto HomeAddress { get; set; }
+
+        /// <summary>
+        /// The home address as the details screen shows it: building, street, then suburb, state
+        /// and postcode.
+        /// </summary>
+        public string AddressLine1 => HomeAddress?.Building;
+
+        public string AddressLine2 => HomeAddress?.Address;
+
+        public string AddressLine3 => string.Join(" ", new[] { HomeAddress?.Suburb, HomeAddress?.State, HomeAddress?.PostCode }.Where(part => !string.IsNullOrWhiteSpace(part)));
 
         public ChildAuthorisationDto[] ChildAuthorisations { get; set; }
     }

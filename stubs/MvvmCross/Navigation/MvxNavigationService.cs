@@ -65,8 +65,8 @@ namespace MvvmCross.Navigation
         }
 
         /// <summary>
-        /// Initialize is started before the view is shown but not waited for, so a view model that
-        /// loads data shows at once; its task is kept in InitializeTask and a failure is logged.
+        /// Initialize is started before the view is shown, so a view model that loads data shows at
+        /// once; its task is kept in InitializeTask, a failure is logged, and the navigation ends with it.
         /// </summary>
         private async Task Show(IMvxViewModel viewModel, IMvxBundle presentationBundle)
         {
@@ -86,6 +86,8 @@ namespace MvvmCross.Navigation
                 TaskContinuationOptions.OnlyOnFaulted);
 
             await ViewPresenter.Show(new MvxViewModelInstanceRequest(viewModel, presentationBundle));
+            // The navigation completes once the view model has loaded (its view comes up meanwhile).
+            await initializeTask;
             AfterNavigate?.Invoke(this, new MvxNavigateEventArgs(viewModel));
         }
     }

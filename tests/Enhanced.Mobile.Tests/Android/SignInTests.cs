@@ -21,7 +21,13 @@ namespace Enhanced.Mobile.Tests.Android
         public static HomePage SignInToHome(string userName = Parent, string password = Password)
         {
             TestApp.Start();
-            var shown = TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? SignInForm(), "home page or sign-in form");
+            var shown = TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? (Xamarin.Forms.Page)TestApp.Shown<WelcomePage>() ?? SignInForm(), "first page");
+            if (shown is WelcomePage welcome)
+            {
+                _ = ((WelcomeViewModel)welcome.BindingContext).SignOut();
+                shown = TestApp.WaitFor(SignInForm, "sign-in form");
+            }
+
             if (shown is HomePage home)
             {
                 var signedIn = Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername().GetAwaiter().GetResult();
@@ -55,9 +61,14 @@ namespace Enhanced.Mobile.Tests.Android
         public static SignInPage StartSignedOut()
         {
             TestApp.Start();
-            if (TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? SignInForm(), "home page or sign-in form") is HomePage home)
+            switch (TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? (Xamarin.Forms.Page)TestApp.Shown<WelcomePage>() ?? SignInForm(), "first page"))
             {
-                ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
+                case HomePage home:
+                    ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
+                    break;
+                case WelcomePage welcome:
+                    _ = ((WelcomeViewModel)welcome.BindingContext).SignOut();
+                    break;
             }
 
             return TestApp.WaitFor(SignInForm, "sign-in form");

@@ -34,6 +34,7 @@ namespace Enhanced.Mobile.Tests.Android
             intent.PutExtra("remoteNotificationExtras", extras);
             intent.PutExtra("shortcut", shortcut);
 
+            SignInTests.StartSignedOut();
             TestApp.Start(intent);
 
             var page = TestApp.WaitFor(TestApp.Shown<SignInPage>, "sign-in page");

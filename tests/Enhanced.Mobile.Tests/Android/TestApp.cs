@@ -48,6 +48,8 @@ namespace Enhanced.Mobile.Tests.Android
             }
 
             Assert.True(MainLoop.RunUntil(() => ActivityStack.Activities.Count == 0, TimeSpan.FromSeconds(10)), "the app did not close");
+            // Lets the closed app's calls in flight finish before it starts again.
+            MainLoop.RunFor(TimeSpan.FromSeconds(1));
             ActivityStack.Launch((intent ?? LauncherIntent()).SetClass(global::Android.App.Application.Context, typeof(SplashScreenActivity)));
         }
 
@@ -63,7 +65,7 @@ namespace Enhanced.Mobile.Tests.Android
             string.Join(", ", ActivityStack.Activities.Select(a => a.GetType().Name)) + " / "
             + string.Join(", ", (ActivityStack.Top is FragmentActivity top ? Pages(top.SupportFragmentManager) : Enumerable.Empty<Page>())
                 .Select(p => p.GetType().Name + " with " + p.BindingContext?.GetType().Name))
-            + "\n" + string.Join("\n", global::Android.Util.Log.Entries.Where(e => e.ToString().Contains("rror") || e.ToString().Contains("xception")).TakeLast(3));
+            + "\n" + string.Join("\n", global::Android.Util.Log.Entries.TakeLast(12));
 
         /// <summary>The Forms page of the given type that the top activity shows, or null.</summary>
         public static TPage Shown<TPage>() where TPage : Page =>

@@ -8,7 +8,6 @@ using Enhanced.Mobile.Models;
 using Enhanced.Mobile.ViewModels.Enrol;
 using MvvmCross;
 using MvvmCross.Base;
-using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using NodaTime;
@@ -44,14 +43,16 @@ namespace Enhanced.Mobile.Tests.Core
         [InlineData(DayStatus.Full, 3, 0, null)]
         public void A_tapped_day_offers_the_change_its_status_and_notice_allow(DayStatus status, int daysAhead, int utilised, ChangeAction? expected)
         {
-            MvxIoCProvider.Initialize();
+            // The app's own container stays as it is (other tests start the app in this process).
             var navigation = Substitute.For<IMvxNavigationService>();
-            Mvx.IoCProvider.RegisterSingleton(navigation);
-            Mvx.IoCProvider.RegisterSingleton(Substitute.For<IAnalyticsReporter>());
+            if (!Mvx.IoCProvider.CanResolve<IAnalyticsReporter>())
+            {
+                Mvx.IoCProvider.RegisterSingleton(Substitute.For<IAnalyticsReporter>());
+            }
             var zone = DateTimeZoneProviders.Tzdb["Australia/Melbourne"];
             var date = SystemClock.Instance.GetCurrentInstant().InZone(zone).Date.PlusDays(daysAhead);
             var cache = new AvailabilityCache();
-            var day = new DayViewModel(Substitute.For<MvvmCross.Plugin.Messenger.IMvxMessenger>(), cache);
+            var day = new DayViewModel(Substitute.For<MvvmCross.Plugin.Messenger.IMvxMessenger>(), cache) { NavigationService = navigation };
             day.Prepare(new DayViewModel.CalendarParameters
             {
                 ChildId = 1, RollId = 2, ServiceDateTimeZone = zone, Date = date, MonthDate = date,

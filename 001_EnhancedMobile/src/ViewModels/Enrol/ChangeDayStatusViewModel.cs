@@ -403,6 +403,8 @@ namespace Enhanced.Mobile.ViewModels.Enrol
                     // first of the month to the Saturday five weeks later, covering a month grid.
                     var weekStart = Date.GetMonthStart().GetWeekStart(IsoDayOfWeek.Sunday);
                     var weekEnd = weekStart.PlusWeeks(5).GetWeekEnd(IsoDayOfWeek.Saturday);
+                    // Cached days are never fetched again, so they are dropped first.
+                    _rollAvailabilityCacheService.Clear(ChildId, RollId);
                     await _rollAvailabilityCacheService.GetAsync(refreshingTask, ChildId, RollId, ServiceDateTimeZone, weekStart, weekEnd, cancellationToken);
                 });
             }

@@ -114,6 +114,12 @@ namespace Android.Support.V7.Widget
             MainLoop.Post(() =>
             {
                 _layoutScheduled = false;
+                // The views of a finished activity are never laid out again.
+                if (Context is global::Android.App.Activity activity && (activity.IsFinishing || activity.IsDestroyed))
+                {
+                    return;
+                }
+
                 LayOutRows();
             });
         }

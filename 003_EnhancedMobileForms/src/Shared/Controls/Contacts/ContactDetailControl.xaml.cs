@@ -118,9 +118,9 @@ namespace Enhanced.Mobile.Forms.Shared.Controls.Contacts
             headerGrid.Children.Add(uiEditButton);
 
             var addressStack = new StackLayout { Spacing = 0 };
-            addressStack.Children.Add(CreateAddressLabel("AddressLine1", hasStringValueConverter));
-            addressStack.Children.Add(CreateAddressLabel("AddressLine2", hasStringValueConverter));
-            addressStack.Children.Add(CreateAddressLabel("AddressLine3", hasStringValueConverter));
+            addressStack.Children.Add(CreateAddressLabel("Contact.AddressLine1", hasStringValueConverter));
+            addressStack.Children.Add(CreateAddressLabel("Contact.AddressLine2", hasStringValueConverter));
+            addressStack.Children.Add(CreateAddressLabel("Contact.AddressLine3", hasStringValueConverter));
 
             var contactStack = new StackLayout { Margin = new Thickness(0, 16, 0, 0) };
             contactStack.Children.Add(CreateTappableSection("Home", "Contact.HomePhone", "PhoneNumberTappedCommand", hasStringValueConverter));

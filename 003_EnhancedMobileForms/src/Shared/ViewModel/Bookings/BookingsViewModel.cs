@@ -39,6 +39,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
         private IList<RollBookingDto> _rollBookings = new List<RollBookingDto>();
         private DateTime? _loadedFrom;
         private DateTime? _loadedTo;
+        private int _lastLoad;
 
         private string _pageTitle;
         private DateTime _displayDate = DateTime.Today;
@@ -311,6 +312,8 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
             var firstOfMonth = new DateTime(DisplayDate.Year, DisplayDate.Month, 1);
             var from = firstOfMonth.AddDays(-7);
             var to = firstOfMonth.AddMonths(1).AddDays(6);
+            // Reads can overlap (the first read and a swipe); only the last one started is shown.
+            var load = ++_lastLoad;
 
             try
             {
@@ -319,6 +322,10 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
 
                 var rollBookingDetails = await _parentsService.GetRollBookingsForFamilies(from, to,
                     _centre.Service.ProviderId, _centre.Service.ServiceId, _centre.Family.FamilyId, CancellationToken.None);
+                if (load != _lastLoad)
+                {
+                    return;
+                }
 
                 _rollBookings = rollBookingDetails.RollBookings ?? new List<RollBookingDto>();
                 _loadedFrom = from;
@@ -337,12 +344,18 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
             }
             catch (Exception)
             {
-                ErrorMessage = AppResources.Bookings_ErrorMessage;
-                HasError = true;
+                if (load == _lastLoad)
+                {
+                    ErrorMessage = AppResources.Bookings_ErrorMessage;
+                    HasError = true;
+                }
             }
             finally
             {
-                IsLoading = false;
+                if (load == _lastLoad)
+                {
+                    IsLoading = false;
+                }
             }
         }
 

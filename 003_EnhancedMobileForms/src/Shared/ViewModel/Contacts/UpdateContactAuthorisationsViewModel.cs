@@ -58,6 +58,11 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
         public bool MustNotCollect => this.FamilyServiceContact.Contact.KioskAuthorisation ==
                                       KioskAuthorisation.MustNotCollect;
 
+        /// <summary>
+        /// A contact who must not collect has no authorisations to save.
+        /// </summary>
+        public bool EditAuthorisationsEnabled => !MustNotCollect;
+
         private bool _isLoading;
         
         public bool IsLoading
@@ -91,6 +96,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
                 // MustNotCollect is read from the contact, so bindings to it must re-read whenever
                 // the contact changes.
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(MustNotCollect)));
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(EditAuthorisationsEnabled)));
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(FamilyServiceContact)));
             }
         }
