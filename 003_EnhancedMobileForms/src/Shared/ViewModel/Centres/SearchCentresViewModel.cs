@@ -28,6 +28,8 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Centres
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        private int _lastSearch;
+
         public SearchCentresViewModel(IParentsService parentsService, INavigationService navigationService)
         {
             _parentsService = parentsService;
@@ -121,6 +123,8 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Centres
                 return;
             }
 
+            // Only the search started last shows its results, should an earlier one answer later.
+            var search = ++_lastSearch;
             try
             {
                 IsLoading = true;
@@ -129,6 +133,10 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Centres
                 Centres.Clear();
 
                 var response = await _parentsService.SearchCentre(SearchTerm.Trim());
+                if (search != _lastSearch)
+                {
+                    return;
+                }
 
                 foreach (var service in response.Centres)
                 {
@@ -139,11 +147,11 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Centres
             }
             catch (Exception)
             {
-                HasError = true;
+                HasError = search == _lastSearch;
             }
             finally
             {
-                IsLoading = false;
+                IsLoading = search != _lastSearch && IsLoading;
             }
         }
 
