@@ -30,7 +30,7 @@ namespace Enhanced.Mobile.Tests.Android
 
             if (shown is HomePage home)
             {
-                var signedIn = Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername().GetAwaiter().GetResult();
+                var signedIn = TestApp.Await(Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername());
                 if (string.Equals(signedIn, userName, System.StringComparison.OrdinalIgnoreCase))
                 {
                     return home;

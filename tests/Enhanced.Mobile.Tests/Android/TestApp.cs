@@ -5,6 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -41,6 +43,9 @@ namespace Enhanced.Mobile.Tests.Android
         public static void Start(Intent intent = null)
         {
             _ = LazyServer.Value;
+            // The test's thread plays Android's main thread: what the app awaits from a test's call
+            // comes back on the main loop, as it does on a device, not on a pool thread.
+            SynchronizationContext.SetSynchronizationContext(MainLoop.SynchronizationContext);
             // Bottom first, so that no activity below one that closes comes back and starts again.
             foreach (var activity in ActivityStack.Activities)
             {
@@ -59,6 +64,13 @@ namespace Enhanced.Mobile.Tests.Android
             T found = null;
             Assert.True(MainLoop.RunUntil(() => (found = find()) != null, TimeSpan.FromSeconds(seconds)), "no " + what + " came up; on screen: " + Describe());
             return found;
+        }
+
+        /// <summary>Runs the main loop until the app's task has ended, and gives its result.</summary>
+        public static T Await<T>(Task<T> task)
+        {
+            Assert.True(MainLoop.RunUntil(() => task.IsCompleted, TimeSpan.FromSeconds(30)), "the app's call did not end");
+            return task.GetAwaiter().GetResult();
         }
 
         private static string Describe() =>

@@ -75,6 +75,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             Assert.Equal(DateTime.Today, page.ViewModel.SelectedDate);
             All(page).OfType<Button>().First(b => b.WidthRequest == 40).SendClicked();
             Assert.Equal(CalendarViewMode.Week, page.ViewModel.CalendarMode);
+            Assert.Equal("Absent", ((RollBookingModel)Assert.Single(ChooseDay(page, day)).BindingContext).BookingStatus);
         }
 
         [Fact]

@@ -154,7 +154,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             }
             else if (shown is WelcomePage signedIn)
             {
-                signedIn.ViewModel.SignOut().GetAwaiter().GetResult();
+                _ = signedIn.ViewModel.SignOut();
             }
 
             Assert.Null(TestApp.SignIn(TestApp.WaitFor(SignInForm, "sign-in form"), Sam, "Welcome#2024"));

@@ -312,7 +312,8 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
             var firstOfMonth = new DateTime(DisplayDate.Year, DisplayDate.Month, 1);
             var from = firstOfMonth.AddDays(-7);
             var to = firstOfMonth.AddMonths(1).AddDays(6);
-            // Reads can overlap (the first read and a swipe); only the last one started is shown.
+            // Reads can overlap (the first read and a swipe); only the last one started is shown,
+            // and only while the calendar still shows a date it covers.
             var load = ++_lastLoad;
 
             try
@@ -322,7 +323,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Bookings
 
                 var rollBookingDetails = await _parentsService.GetRollBookingsForFamilies(from, to,
                     _centre.Service.ProviderId, _centre.Service.ServiceId, _centre.Family.FamilyId, CancellationToken.None);
-                if (load != _lastLoad)
+                if (load != _lastLoad || DisplayDate.Date < from || DisplayDate.Date > to)
                 {
                     return;
                 }
