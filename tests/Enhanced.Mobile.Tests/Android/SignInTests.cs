@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.App;
+using Android.OS;
 using Enhanced.Mobile.Android.Views;
 using Enhanced.Mobile.Forms.Contracts;
 using MvvmCross;
@@ -25,7 +26,7 @@ namespace Enhanced.Mobile.Tests.Android
             if (shown is WelcomePage welcome)
             {
                 _ = ((WelcomeViewModel)welcome.BindingContext).SignOut();
-                shown = TestApp.WaitFor(SignInForm, "sign-in form");
+                shown = SignedOutForm();
             }
 
             if (shown is HomePage home)
@@ -37,7 +38,7 @@ namespace Enhanced.Mobile.Tests.Android
                 }
 
                 ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
-                shown = TestApp.WaitFor(SignInForm, "sign-in form");
+                shown = SignedOutForm();
             }
 
             Assert.Null(TestApp.SignIn((SignInPage)shown, userName, password));
@@ -71,7 +72,19 @@ namespace Enhanced.Mobile.Tests.Android
                     break;
             }
 
-            return TestApp.WaitFor(SignInForm, "sign-in form");
+            return SignedOutForm();
+        }
+
+        /// <summary>
+        /// Waits for the sign-in form, then lets the reads that the closed session still had in
+        /// flight end, as they do while a parent types: a sign-in within milliseconds would share
+        /// their OData metadata read, which fails without a token, and show the error panel.
+        /// </summary>
+        internal static SignInPage SignedOutForm()
+        {
+            var form = TestApp.WaitFor(SignInForm, "sign-in form");
+            MainLoop.RunFor(System.TimeSpan.FromSeconds(1));
+            return form;
         }
 
         private static SignInPage SignInForm() =>

@@ -157,7 +157,7 @@ namespace Enhanced.Mobile.Tests.Jobs
                 _ = signedIn.ViewModel.SignOut();
             }
 
-            Assert.Null(TestApp.SignIn(TestApp.WaitFor(SignInForm, "sign-in form"), Sam, "Welcome#2024"));
+            Assert.Null(TestApp.SignIn(SignInTests.SignedOutForm(), Sam, "Welcome#2024"));
             return TestApp.WaitFor(TestApp.Shown<WelcomePage>, "welcome page");
         }
 
