@@ -47,25 +47,25 @@ namespace Simple.OData.Client
             Task<ServiceMetadata> metadataTask;
             lock (_metadataLock)
             {
-                metadataTask = _metadataTask ?? (_metadataTask = LoadMetadataAsync());
-            }
-
-            try
-            {
-                return await metadataTask.WaitAsync(cancellationToken);
-            }
-            catch when (metadataTask.IsFaulted || metadataTask.IsCanceled)
-            {
-                lock (_metadataLock)
+                metadataTask = _metadataTask;
+                if (metadataTask == null)
                 {
-                    if (_metadataTask == metadataTask)
+                    metadataTask = _metadataTask = LoadMetadataAsync();
+                    // Forgotten when it fails, even when every caller has stopped waiting by then.
+                    _ = metadataTask.ContinueWith(failed =>
                     {
-                        _metadataTask = null;
-                    }
+                        lock (_metadataLock)
+                        {
+                            if (_metadataTask == failed)
+                            {
+                                _metadataTask = null;
+                            }
+                        }
+                    }, TaskContinuationOptions.NotOnRanToCompletion);
                 }
-
-                throw;
             }
+
+            return await metadataTask.WaitAsync(cancellationToken);
         }
 
         internal string GetEntitySetName(Type type, ServiceMetadata metadata)
