@@ -22,26 +22,14 @@ namespace Enhanced.Mobile.Tests.Android
         public static HomePage SignInToHome(string userName = Parent, string password = Password)
         {
             TestApp.Start();
-            var shown = TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? (Xamarin.Forms.Page)TestApp.Shown<WelcomePage>() ?? SignInForm(), "first page");
-            if (shown is WelcomePage welcome)
+            var shown = TestApp.WaitFor(FirstPage, "first page");
+            if (shown is HomePage home
+                && string.Equals(TestApp.Await(Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername()), userName, System.StringComparison.OrdinalIgnoreCase))
             {
-                _ = ((WelcomeViewModel)welcome.BindingContext).SignOut();
-                shown = SignedOutForm();
+                return home;
             }
 
-            if (shown is HomePage home)
-            {
-                var signedIn = TestApp.Await(Mvx.IoCProvider.Resolve<IAccountStorageService>().GetUsername());
-                if (string.Equals(signedIn, userName, System.StringComparison.OrdinalIgnoreCase))
-                {
-                    return home;
-                }
-
-                ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
-                shown = SignedOutForm();
-            }
-
-            Assert.Null(TestApp.SignIn((SignInPage)shown, userName, password));
+            Assert.Null(TestApp.SignIn(SignOutFrom(shown), userName, password));
             return TestApp.WaitFor(TestApp.Shown<HomePage>, "home page");
         }
 
@@ -62,7 +50,16 @@ namespace Enhanced.Mobile.Tests.Android
         public static SignInPage StartSignedOut()
         {
             TestApp.Start();
-            switch (TestApp.WaitFor(() => (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? (Xamarin.Forms.Page)TestApp.Shown<WelcomePage>() ?? SignInForm(), "first page"))
+            return SignOutFrom(TestApp.WaitFor(FirstPage, "first page"));
+        }
+
+        private static Xamarin.Forms.Page FirstPage() =>
+            (Xamarin.Forms.Page)TestApp.Shown<HomePage>() ?? (Xamarin.Forms.Page)TestApp.Shown<WelcomePage>() ?? SignInForm();
+
+        /// <summary>Signs out from the home or welcome page shown, and gives the sign-in form.</summary>
+        private static SignInPage SignOutFrom(Xamarin.Forms.Page shown)
+        {
+            switch (shown)
             {
                 case HomePage home:
                     ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
@@ -80,14 +77,14 @@ namespace Enhanced.Mobile.Tests.Android
         /// flight end, as they do while a parent types: a sign-in within milliseconds would share
         /// their OData metadata read, which fails without a token, and show the error panel.
         /// </summary>
-        internal static SignInPage SignedOutForm()
+        private static SignInPage SignedOutForm()
         {
             var form = TestApp.WaitFor(SignInForm, "sign-in form");
             MainLoop.RunFor(System.TimeSpan.FromSeconds(1));
             return form;
         }
 
-        private static SignInPage SignInForm() =>
+        internal static SignInPage SignInForm() =>
             TestApp.Shown<SignInPage>() is SignInPage page && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null;
 
         [Fact]

@@ -79,6 +79,10 @@ namespace Enhanced.Mobile.Tests.Android
                 .Select(p => p.GetType().Name + " with " + p.BindingContext?.GetType().Name))
             + "\n" + string.Join("\n", global::Android.Util.Log.Entries.TakeLast(12));
 
+        /// <summary>The element and every element under it.</summary>
+        public static IEnumerable<Element> All(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+
         /// <summary>The Forms page of the given type that the top activity shows, or null.</summary>
         public static TPage Shown<TPage>() where TPage : Page =>
             ActivityStack.Top is FragmentActivity activity

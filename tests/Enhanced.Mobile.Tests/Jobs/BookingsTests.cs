@@ -26,19 +26,16 @@ namespace Enhanced.Mobile.Tests.Jobs
         /// <summary>Swipes the calendar to the day's month and taps the day; gives the rows the list shows once loaded.</summary>
         private static List<Cell> ChooseDay(BookingsPage page, DateTime day)
         {
-            var calendar = All(page).OfType<QkCalendar>().Single();
+            var calendar = TestApp.All(page).OfType<QkCalendar>().Single();
             calendar.DisplayDate = day;
             calendar.SelectedDate = day;
             MainLoop.RunUntilIdle();
             TestApp.WaitFor(() => page.ViewModel.IsLoading ? null : page, "bookings read");
-            var list = All(page).OfType<ListView>().Single();
+            var list = TestApp.All(page).OfType<ListView>().Single();
             return page.ViewModel.SelectedDayBookings.Select((_, i) => list.TemplatedItems[i]).ToList();
         }
 
-        private static IEnumerable<Element> All(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
-
-        private static IEnumerable<Element> AllIn(Cell cell) => All(((ViewCell)cell).View);
+        private static IEnumerable<Element> AllIn(Cell cell) => TestApp.All(((ViewCell)cell).View);
 
         /// <summary>A weekday some weeks ahead that only the given test touches.</summary>
         private static DateTime Ahead(int weeks, DayOfWeek dayOfWeek) =>
@@ -52,7 +49,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             var day = Ahead(9, DayOfWeek.Wednesday);
 
             var rows = ChooseDay(page, day);
-            Assert.Contains(All(page).OfType<Label>(), label => label.Text == $"{day:dddd d MMM}");
+            Assert.Contains(TestApp.All(page).OfType<Label>(), label => label.Text == $"{day:dddd d MMM}");
             var row = (RollBookingModel)Assert.Single(rows).BindingContext;
             Assert.Equal(("Mia", "Koalas", "Booked"), (row.FirstName, row.RollName, row.BookingStatus));
 
@@ -71,9 +68,9 @@ namespace Enhanced.Mobile.Tests.Jobs
                 Assert.True(TestApp.Store.Entries.Single(e => e.ChildId == 3 && e.Date == DateOnly.FromDateTime(day)).Absent);
             }
 
-            All(page).OfType<Button>().Single(b => b.Text == "Today").SendClicked();
+            TestApp.All(page).OfType<Button>().Single(b => b.Text == "Today").SendClicked();
             Assert.Equal(DateTime.Today, page.ViewModel.SelectedDate);
-            All(page).OfType<Button>().First(b => b.WidthRequest == 40).SendClicked();
+            TestApp.All(page).OfType<Button>().First(b => b.WidthRequest == 40).SendClicked();
             Assert.Equal(CalendarViewMode.Week, page.ViewModel.CalendarMode);
             Assert.Equal("Absent", ((RollBookingModel)Assert.Single(ChooseDay(page, day)).BindingContext).BookingStatus);
         }
@@ -83,7 +80,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         {
             OpenBookings(SignInTests.SignInToHome());
             var listing = TestApp.WaitFor(TestApp.Shown<CentreListingPage>, "centre listing");
-            var list = All(listing).OfType<ListView>().Single();
+            var list = TestApp.All(listing).OfType<ListView>().Single();
             var rows = listing.ViewModel.Centres.Select((_, i) => AllIn(list.TemplatedItems[i]).OfType<Label>().Select(l => l.Text).Take(2)).ToList();
             Assert.Equal(new[] { new[] { "Citizen", "Little Acorns Brunswick" }, new[] { "Citizen", "Little Acorns Coburg" } }, rows);
 
@@ -94,8 +91,8 @@ namespace Enhanced.Mobile.Tests.Jobs
             Assert.Equal(("Jack", "Koalas"), (jack.FirstName, jack.RollName));
 
             Assert.Empty(ChooseDay(page, Ahead(3, DayOfWeek.Saturday)));
-            Assert.False(All(page).OfType<ListView>().Single().IsVisible);
-            var empty = (StackLayout)All(page).OfType<Label>().Single(l => l.Text == "No bookings to show").Parent;
+            Assert.False(TestApp.All(page).OfType<ListView>().Single().IsVisible);
+            var empty = (StackLayout)TestApp.All(page).OfType<Label>().Single(l => l.Text == "No bookings to show").Parent;
             Assert.True(empty.IsVisible);
             TestApp.WaitFor(() => page.ViewModel.CentreContactNumber, "centre's number");
             empty.Children.OfType<Button>().Single(b => b.Text == "Contact Centre").SendClicked();
@@ -127,7 +124,7 @@ namespace Enhanced.Mobile.Tests.Jobs
                 }
             }
 
-            All(page).OfType<ErrorControl>().Single().TryAgainCommand.Execute(null);
+            TestApp.All(page).OfType<ErrorControl>().Single().TryAgainCommand.Execute(null);
             TestApp.WaitFor(() => page.ViewModel.SelectedDayBookings.SingleOrDefault(), "the day's booking after try again");
             Assert.False(page.ViewModel.HasError);
         }

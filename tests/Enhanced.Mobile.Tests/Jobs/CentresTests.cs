@@ -33,7 +33,7 @@ namespace Enhanced.Mobile.Tests.Jobs
 
             var add = TestApp.WaitFor(TestApp.Shown<AddCentrePage>, "add centre page");
             Assert.Contains("Little Acorns Brunswick", Texts(add));
-            Descendants(add).OfType<Button>().Single(b => b.Command == null).SendClicked();
+            TestApp.All(add).OfType<Button>().Single(b => b.Command == null).SendClicked();
 
             var success = TestApp.WaitFor(TestApp.Shown<CentreSuccessPage>, "success page");
             Assert.Contains("Little Acorns Brunswick", Texts(success));
@@ -66,7 +66,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             Assert.Contains("coburg@littleacorns.example", shown);
             Assert.True(centres.FindByName<Button>("AddCentresButton").IsVisible);
 
-            var buttons = Descendants(centres).OfType<Button>().ToList();
+            var buttons = TestApp.All(centres).OfType<Button>().ToList();
             buttons.Last(b => b.Command == centres.ViewModel.OpenPhoneCommand).SendClicked();
             Assert.Equal("tel:0390000102", ActivityStack.ExternalIntents.Last().Data.ToString());
             buttons.Last(b => b.Command == centres.ViewModel.OpenEmailCommand).SendClicked();
@@ -81,7 +81,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         public void Searching_replaces_the_results_and_only_a_search_without_match_says_so()
         {
             var search = OpenSearchFromCentres();
-            var couldntMatch = Descendants(search).OfType<Label>().Single(l => l.Text == "Couldn't match").Parent as View;
+            var couldntMatch = TestApp.All(search).OfType<Label>().Single(l => l.Text == "Couldn't match").Parent as View;
 
             var list = Search(search, "   ");
             Assert.Empty(list.ItemsSource.Cast<object>());
@@ -105,7 +105,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             var list = Search(OpenSearchFromCentres(), "coburg");
             list.SelectedItem = TestApp.WaitFor(() => list.ItemsSource.Cast<object>().SingleOrDefault(), "search result");
             var add = TestApp.WaitFor(TestApp.Shown<AddCentrePage>, "add centre page");
-            Descendants(add).OfType<Button>().Single(b => b.Command == null).SendClicked();
+            TestApp.All(add).OfType<Button>().Single(b => b.Command == null).SendClicked();
 
             var success = TestApp.WaitFor(TestApp.Shown<CentreSuccessPage>, "success page");
             success.FindByName<Button>("AddAnotherCentreButton").SendClicked();
@@ -146,27 +146,10 @@ namespace Enhanced.Mobile.Tests.Jobs
         /// <summary>Signs Sam in, signing out whoever the app has signed in, and gives the welcome page.</summary>
         private static WelcomePage SignInWithoutCentre()
         {
-            TestApp.Start();
-            var shown = TestApp.WaitFor(() => (Page)TestApp.Shown<HomePage>() ?? (Page)TestApp.Shown<WelcomePage>() ?? SignInForm(), "home, welcome or sign-in form");
-            if (shown is HomePage home)
-            {
-                ((HomeViewModel)home.BindingContext).SignOutCommand.Execute(null);
-            }
-            else if (shown is WelcomePage signedIn)
-            {
-                _ = signedIn.ViewModel.SignOut();
-            }
-
-            Assert.Null(TestApp.SignIn(SignInTests.SignedOutForm(), Sam, "Welcome#2024"));
+            Assert.Null(TestApp.SignIn(SignInTests.StartSignedOut(), Sam, "Welcome#2024"));
             return TestApp.WaitFor(TestApp.Shown<WelcomePage>, "welcome page");
         }
 
-        private static SignInPage SignInForm() =>
-            TestApp.Shown<SignInPage>() is SignInPage page && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null;
-
-        private static IEnumerable<string> Texts(Element element) => Descendants(element).OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text);
-
-        private static IEnumerable<Element> Descendants(Element element) =>
-            ((IElementController)element).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        private static IEnumerable<string> Texts(Element element) => TestApp.All(element).OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text);
     }
 }

@@ -25,11 +25,9 @@ namespace Enhanced.Mobile.Tests.Jobs
     /// </summary>
     public class ContactsTests
     {
-        private static IEnumerable<Element> All(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 
         /// <summary>The texts of the labels that show: each one and all its parents visible.</summary>
-        private static IEnumerable<string> Texts(Element element) => All(element).OfType<Label>().Where(Showing).Select(l => l.Text);
+        private static IEnumerable<string> Texts(Element element) => TestApp.All(element).OfType<Label>().Where(Showing).Select(l => l.Text);
 
         private static bool Showing(Element element) => element == null || (!(element is VisualElement v) || v.IsVisible) && Showing(element.Parent);
 
@@ -57,16 +55,16 @@ namespace Enhanced.Mobile.Tests.Jobs
         /// <summary>Taps the contact in the slide's list, as a person would.</summary>
         private static ContactDetailsPage OpenContact(ContactListingPage listing, string firstName)
         {
-            var list = All(listing).OfType<ListView>().First(l => l.IsVisible);
+            var list = TestApp.All(listing).OfType<ListView>().First(l => l.IsVisible);
             list.SelectedItem = ((IEnumerable<object>)list.ItemsSource).Cast<FamilyServiceContactModel>().Single(c => c.Contact.FirstName == firstName);
             return TestApp.WaitFor(() => TestApp.Shown<ContactDetailsPage>() is ContactDetailsPage p && p.ViewModel.Contact.FirstName == firstName ? p : null, firstName + "'s details");
         }
 
-        private static void Click(Element page, string text) => All(page).OfType<Button>().First(b => b.Text == text && Showing(b)).SendClicked();
+        private static void Click(Element page, string text) => TestApp.All(page).OfType<Button>().First(b => b.Text == text && Showing(b)).SendClicked();
 
         private static UpdateContactDetailsPage EditDetails(ContactDetailsPage details)
         {
-            All(All(details).OfType<ContactDetailControl>().Single()).OfType<Button>().Single().SendClicked();
+            TestApp.All(TestApp.All(details).OfType<ContactDetailControl>().Single()).OfType<Button>().Single().SendClicked();
             return TestApp.WaitFor(TestApp.Shown<UpdateContactDetailsPage>, "edit details page");
         }
 
@@ -74,7 +72,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         private static Entry Field(UpdateContactDetailsPage page, string property)
         {
             var value = ((ValidatableProperty<string>)page.ViewModel.GetType().GetProperty(property).GetValue(page.ViewModel)).Value;
-            return All(page).OfType<Entry>().Single(e => e.Text == value);
+            return TestApp.All(page).OfType<Entry>().Single(e => e.Text == value);
         }
 
         [Fact]
@@ -95,10 +93,10 @@ namespace Enhanced.Mobile.Tests.Jobs
             }
 
             Assert.DoesNotContain("Olivia Citizen", Texts(details));
-            Tap(All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
+            Tap(TestApp.All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
             Assert.Contains("Olivia Citizen", Texts(details));
 
-            Tap(All(details).OfType<Label>().Single(l => l.Text == "03 9333 4444"));
+            Tap(TestApp.All(details).OfType<Label>().Single(l => l.Text == "03 9333 4444"));
             Assert.Equal("tel:0393334444", ActivityStack.ExternalIntents.Last().Data.ToString());
         }
 
@@ -148,7 +146,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             var details = OpenContact(OpenContacts(), "Margaret");
             var jack = Kept("Margaret").ChildAuthorisations.Single(a => a.ChildName.StartsWith("Jack"));
             var collection = !jack.Collection;
-            Tap(All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
+            Tap(TestApp.All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
             Click(details, "Edit");
             var edit = TestApp.WaitFor(TestApp.Shown<UpdateContactAuthorisationsPage>, "edit authorisations page");
 
@@ -164,19 +162,19 @@ namespace Enhanced.Mobile.Tests.Jobs
         public void A_contact_who_must_not_collect_shows_the_banner_and_no_edit()
         {
             var details = OpenContact(OpenContacts(), "Rex");
-            Tap(All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
+            Tap(TestApp.All(details).OfType<TabViewHeaderItem>().Single(h => h.Text == "AUTHORISATIONS"));
 
             Assert.Contains(AppResources.Authorisations_MustNotCollectDescription, Texts(details));
             Assert.DoesNotContain("Olivia Citizen", Texts(details));
-            Assert.DoesNotContain(All(details).OfType<Button>(), b => b.Text == "Edit" && Showing(b));
+            Assert.DoesNotContain(TestApp.All(details).OfType<Button>(), b => b.Text == "Edit" && Showing(b));
         }
 
         /// <summary>The child's four switches: emergency, collection, medical, excursion.</summary>
         private static Switch[] Switches(Element page, string childName)
         {
-            var card = All(All(page).OfType<ContactAuthorisationsControl>().Single())
+            var card = TestApp.All(TestApp.All(page).OfType<ContactAuthorisationsControl>().Single())
                 .OfType<StackLayout>().First(s => s.Children.OfType<Label>().Any(l => l.Text.StartsWith(childName)));
-            return All(card).OfType<Switch>().ToArray();
+            return TestApp.All(card).OfType<Switch>().ToArray();
         }
     }
 }

@@ -63,11 +63,8 @@ namespace Enhanced.Mobile.Tests.Jobs
             http.PostAsync(server + "standin/billing?succeed=" + succeed, null).GetAwaiter().GetResult().EnsureSuccessStatusCode();
         }
 
-        private static IEnumerable<Element> All(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
-
         private static void Click(Page page, string text) =>
-            MainLoop.Post(() => All(page).OfType<Button>().Single(b => b.Text == text).SendClicked());
+            MainLoop.Post(() => TestApp.All(page).OfType<Button>().Single(b => b.Text == text).SendClicked());
 
         private static BillingDetailViewModel Slide(BillingDetailListingPage listing, string serviceName) =>
             TestApp.WaitFor(() => listing.ViewModel.FamilyServices.ItemsSource?.FirstOrDefault(s => s.ServiceName == serviceName && s.PaymentDetails != null), serviceName + " slide");
@@ -193,7 +190,7 @@ namespace Enhanced.Mobile.Tests.Jobs
 
             var fees = TestApp.WaitFor(TestApp.Shown<FeesAndChargesPage>, "fees and charges");
             Assert.Equal(new[] { "Bank account", "Visa / Mastercard" }, fees.ViewModel.FeesAndCharges.Select(f => f.FieldName));
-            var termsLink = All(fees).OfType<Label>().Single(l => l.Text == "Read the full direct debit terms and conditions");
+            var termsLink = TestApp.All(fees).OfType<Label>().Single(l => l.Text == "Read the full direct debit terms and conditions");
             MainLoop.Post(() => termsLink.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(termsLink));
             var terms = TestApp.WaitFor(TestApp.Shown<TermsAndConditionsPage>, "terms and conditions");
             Assert.Contains("Fees are debited every Friday.", ((HtmlWebViewSource)terms.FindByName<WebView>("Browser").Source).Html);

@@ -102,7 +102,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             SignInTests.StartSignedOut();
             TestApp.Start(Notification(("childIds", "3"), ("observationId", "2")));
 
-            var signIn = TestApp.WaitFor(() => TestApp.Shown<SignInPage>() is SignInPage page && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null, "sign-in form");
+            var signIn = TestApp.WaitFor(SignInTests.SignInForm, "sign-in form");
             Assert.Null(TestApp.SignIn(signIn, Linh, LinhPassword));
 
             Shows<ObservationTabBarViewModel>(vm => vm.NavigationItemTitle == TestApp.Store.Observations.Single(o => o.ObservationId == 2).Title, "observation 2");
@@ -148,7 +148,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             Assert.True(MainLoop.RunUntil(() => !Registrations(Linh).Any(), TimeSpan.FromSeconds(10)), "registration kept on signing out");
 
             TestApp.Start();
-            var again = TestApp.WaitFor(() => TestApp.Shown<SignInPage>() is SignInPage page && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null, "sign-in form");
+            var again = TestApp.WaitFor(SignInTests.SignInForm, "sign-in form");
             Assert.Null(TestApp.Shown<HomePage>());
         }
 
@@ -194,16 +194,13 @@ namespace Enhanced.Mobile.Tests.Jobs
                 http.PostAsync(server + "standin/minimum-app-version?version=", null).GetAwaiter().GetResult();
             }
 
-            var signOut = Descendants(signIn).OfType<Xamarin.Forms.Button>().Single(b => b.Text == "Sign out");
+            var signOut = TestApp.All(signIn).OfType<Xamarin.Forms.Button>().Single(b => b.Text == "Sign out");
             Assert.True(signOut.IsVisible);
             ((Xamarin.Forms.IButtonController)signOut).SendClicked();
 
             TestApp.WaitFor(() => TestApp.Shown<SignInPage>() is SignInPage page && page != signIn && ((SignInViewModelV2)page.BindingContext).SignInUrl != null ? page : null, "a new sign-in form");
             Assert.False(MvvmCross.Mvx.IoCProvider.Resolve<Enhanced.Mobile.Forms.Contracts.IAuthenticationService>().IsAuthenticated);
         }
-
-        private static IEnumerable<Xamarin.Forms.Element> Descendants(Xamarin.Forms.Element element) =>
-            ((Xamarin.Forms.IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         [Fact]
         public void A_server_asking_for_a_newer_app_stops_the_call_and_the_parent_is_told_to_update()

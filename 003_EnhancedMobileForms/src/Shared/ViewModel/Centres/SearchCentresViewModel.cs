@@ -147,11 +147,17 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Centres
             }
             catch (Exception)
             {
-                HasError = search == _lastSearch;
+                if (search == _lastSearch)
+                {
+                    HasError = true;
+                }
             }
             finally
             {
-                IsLoading = search != _lastSearch && IsLoading;
+                if (search == _lastSearch)
+                {
+                    IsLoading = false;
+                }
             }
         }
 
