@@ -134,10 +134,15 @@ namespace Enhanced.Mobile.Tests.Jobs
         }
 
         [Fact]
-        public void A_child_switched_off_or_a_shorter_period_narrows_the_lists_and_the_drawers_counts()
+        public void A_child_switched_off_or_a_shorter_period_narrows_the_lists_and_the_drawers_counts_and_all_widens_them_after_the_tabs_were_browsed()
         {
             var journals = OpenTab<DailyJournalsView>("Daily Journals");
             WaitForCounts(4, 2, 8);
+            // The journals' page that the pager let go keeps no list that a filter change would lay out.
+            Assert.True(TabBar.SelectTab("Filters"));
+            TestApp.WaitFor(() => Tab<FiltersView>(), "filters tab");
+            Assert.True(TabBar.SelectTab("DailyJournals"));
+            TestApp.WaitFor(() => Tab<DailyJournalsView>(), "journals tab");
             Assert.True(TabBar.SelectTab("Filters"));
             var filters = TestApp.WaitFor(() => Tab<FiltersView>(), "filters tab");
 
@@ -153,6 +158,8 @@ namespace Enhanced.Mobile.Tests.Jobs
             WaitForCounts(3, 2, 7);
             Assert.Equal(new[] { "Sensory play with water", "Building a cubby", "Music morning" }, journals.ViewModel.DailyJournalCellViewModels.Select(c => c.Title));
 
+            Row(filters, "All").PerformClick();
+            WaitForCounts(4, 3, 8);
             Row(filters, "One month").PerformClick();
             WaitForCounts(4, 2, 8);
         }

@@ -446,10 +446,11 @@ namespace Android.Support.V4.App
 
         private void CreateView(Fragment f)
         {
+            // A container out of the host's view (that view made again) gives way to the one of that id in the new view.
             ViewGroup container = f.Container;
-            if (container == null && f.Id != 0)
+            if ((container == null || !InHostView(container)) && f.Id != 0)
             {
-                container = FindContainer(f.Id) ?? throw new Java.Lang.IllegalArgumentException(
+                container = FindContainer(f.Id) ?? container ?? throw new Java.Lang.IllegalArgumentException(
                     "No view found for id 0x" + f.Id.ToString("x") + " (" + (Android.Content.Res.ResourceStore.GetName("id", f.Id) ?? "unknown") + ") for fragment " + f);
             }
 
@@ -473,6 +474,17 @@ namespace Android.Support.V4.App
 
             f.OnViewCreated(view, null);
             Notify(f, (c, m) => c.OnFragmentViewCreated(m, f, view, null));
+        }
+
+        private bool InHostView(View view)
+        {
+            var host = ParentFragment != null ? ParentFragment.View : _activity?.Window.DecorView;
+            while (view != null && view != host)
+            {
+                view = view.Parent as View;
+            }
+
+            return view != null;
         }
 
         private ViewGroup FindContainer(int id)
@@ -607,9 +619,9 @@ namespace Android.Support.V4.App
         public FragmentTransaction Add(Fragment fragment, string tag) => With(Command.Add, fragment, 0, tag);
 
         /// <summary>Adds into a given container view (as a pager adapter does).</summary>
-        internal FragmentTransaction AddInto(ViewGroup container, Fragment fragment)
+        internal FragmentTransaction AddInto(ViewGroup container, Fragment fragment, string tag)
         {
-            With(Command.Add, fragment, container.Id, null);
+            With(Command.Add, fragment, container.Id, tag);
             _operations[_operations.Count - 1].Container = container;
             return this;
         }

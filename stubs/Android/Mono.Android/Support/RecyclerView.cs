@@ -1,7 +1,8 @@
 // Stand-in for the support library's RecyclerView: with an adapter and a layout manager it lays out one row per
 // item (on the main loop, as a layout pass would): a holder per row, taken from the pool of recycled holders of
 // the row's view type or made by the adapter, bound to its position and attached as a child. Adapter
-// notifications lay the rows out again (a changed item is rebound in place).
+// notifications lay the rows out again (a changed item is rebound in place); a list out of its window is laid
+// out when it is attached again.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,7 @@ namespace Android.Support.V7.Widget
         private Adapter _adapter;
         private LayoutManager _layoutManager;
         private bool _layoutScheduled;
+        private bool _layoutOnAttach;
 
         public RecyclerView(Context context) : base(context)
         {
@@ -120,8 +122,25 @@ namespace Android.Support.V7.Widget
                     return;
                 }
 
+                // As on Android, a view out of a window is not laid out until it is attached again.
+                if (!IsAttachedToWindow)
+                {
+                    _layoutOnAttach = true;
+                    return;
+                }
+
                 LayOutRows();
             });
+        }
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_layoutOnAttach)
+            {
+                _layoutOnAttach = false;
+                ScheduleLayout();
+            }
         }
 
         internal void ItemsChanged(int positionStart, int itemCount)

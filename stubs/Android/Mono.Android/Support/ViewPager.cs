@@ -283,7 +283,8 @@ namespace Android.Support.V4.View
 namespace Android.Support.V4.App
 {
     /// <summary>One fragment per page, added into the pager through the given FragmentManager; pages that leave
-    /// the pager's range are removed (their fragments destroyed).</summary>
+    /// the pager's range are removed (their fragments destroyed). A page whose tag names a fragment the manager
+    /// holds shows that fragment again.</summary>
     public abstract class FragmentStatePagerAdapter : V4.View.PagerAdapter
     {
         private readonly FragmentManager _fragmentManager;
@@ -313,8 +314,10 @@ namespace Android.Support.V4.App
                 return _fragments[position];
             }
 
-            _transaction = _transaction ?? _fragmentManager.BeginTransaction();
-            var fragment = GetItem(position);
+            // A page whose tagged fragment the manager still holds (its view made again in this pager) is that fragment.
+            var tag = GetTag(position);
+            var kept = string.IsNullOrEmpty(tag) ? null : _fragmentManager.FindFragmentByTag(tag);
+            var fragment = kept ?? GetItem(position);
             fragment.UserVisibleHint = false;
             while (_fragments.Count <= position)
             {
@@ -322,9 +325,17 @@ namespace Android.Support.V4.App
             }
 
             _fragments[position] = fragment;
-            _transaction.AddInto(container, fragment);
+            if (kept == null)
+            {
+                _transaction = _transaction ?? _fragmentManager.BeginTransaction();
+                _transaction.AddInto(container, fragment, tag);
+            }
+
             return fragment;
         }
+
+        /// <summary>The tag a page's fragment is added with; none here, a caching adapter names its pages.</summary>
+        protected virtual string GetTag(int position) => null;
 
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {

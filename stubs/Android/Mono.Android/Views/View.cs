@@ -37,6 +37,8 @@ namespace Android.Views
         private Dictionary<int, Java.Lang.Object> _keyedTags;
         private ViewPropertyAnimator _animator;
         private int _left, _top, _right, _bottom;
+        private static View _pressed;
+        private static (float X, float Y) _pressedAt;
 
         public View(Context context) : this(context, null)
         {
@@ -426,7 +428,10 @@ namespace Android.Views
             return OnTouchEvent(e);
         }
 
-        /// <summary>A clickable, enabled view clicks when the finger lifts.</summary>
+        /// <summary>
+        /// A clickable, enabled view clicks when the finger lifts on it after it went down on it and
+        /// moved no more than the touch slop (8dp), as on Android; one finger at a time.
+        /// </summary>
         public virtual bool OnTouchEvent(MotionEvent e)
         {
             if (!Enabled)
@@ -434,9 +439,31 @@ namespace Android.Views
                 return Clickable;
             }
 
-            if (Clickable && e.Action == MotionEventActions.Up)
+            switch (e.Action)
             {
-                PerformClick();
+                case MotionEventActions.Down:
+                    _pressed = Clickable ? this : null;
+                    _pressedAt = (e.RawX, e.RawY);
+                    break;
+                case MotionEventActions.Move when _pressed == this:
+                    var slop = 8 * Resources.DisplayMetrics.Density;
+                    if (Math.Abs(e.RawX - _pressedAt.X) > slop || Math.Abs(e.RawY - _pressedAt.Y) > slop)
+                    {
+                        _pressed = null;
+                    }
+
+                    break;
+                case MotionEventActions.Up when _pressed == this:
+                    _pressed = null;
+                    if (Clickable)
+                    {
+                        PerformClick();
+                    }
+
+                    break;
+                case MotionEventActions.Cancel when _pressed == this:
+                    _pressed = null;
+                    break;
             }
 
             return Clickable;

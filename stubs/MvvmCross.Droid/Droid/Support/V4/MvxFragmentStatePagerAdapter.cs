@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross's fragment pager adapter (written from this app's calls): one page per
 // MvxViewPagerFragmentInfo; a page's fragment is made when the pager asks for it, with the view model of the
-// page's request (the request's instance, or a new one), and carries the page's title.
+// page's request (the request's instance, or a new one), and carries the page's title and tag.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,9 @@ namespace MvvmCross.Droid.Support.V4
 
             return fragment;
         }
+
+        /// <summary>Each page is tagged with its info's tag, so that a pager made again shows the fragments kept.</summary>
+        protected override string GetTag(int position) => Fragments[position].Tag;
 
         public override Java.Lang.ICharSequence GetPageTitleFormatted(int position)
         {
