@@ -1,7 +1,7 @@
 // Stand-in for the provider's servers that the app talks to, in one program on 127.0.0.1.
 // Settings (command line --Name=value, or environment PARENTSAPI_Name):
 //   Urls (default http://127.0.0.1:5080; or Port alone), Seed (default seed.json beside the
-//   program), TokenLifetimeSeconds (3600), MinimumAppVersion (none), BillingSucceeds (false).
+//   program), TokenLifetimeSeconds (3600), MinimumAppVersion (none).
 using System;
 using System.IO;
 using Microsoft.AspNetCore.Builder;
@@ -36,7 +36,6 @@ namespace ParentsApi
 
             var store = new Store(configuration["Seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"))
             {
-                BillingSucceeds = configuration.GetValue("BillingSucceeds", false),
                 MinimumAppVersion = configuration["MinimumAppVersion"],
             };
             var gateway = new Gateway(store, TimeSpan.FromSeconds(configuration.GetValue("TokenLifetimeSeconds", 3600)));

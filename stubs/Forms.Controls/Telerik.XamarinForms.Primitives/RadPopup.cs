@@ -1,7 +1,8 @@
 // Stand-in for Telerik's RadPopup: a popup attached to a view through the RadPopup.Popup attached
-// property. It takes the binding context of that view; when IsOpen turns true it is laid over the
-// page that holds the view (a dimming layer in OutsideBackgroundColor under the content), and it is
-// taken off again when IsOpen turns false. A tap outside a non-modal popup closes it.
+// property. It takes the binding context of that view; when IsOpen turns true it shows as a layer of
+// its own over the page (a dimming layer in OutsideBackgroundColor under the content), as Telerik's
+// shows in a window of its own, so the page's views stay where they are, with their bindings; it
+// hides again when IsOpen turns false. A tap outside a non-modal popup closes it.
 using Xamarin.Forms;
 
 namespace Telerik.XamarinForms.Primitives
@@ -37,8 +38,6 @@ namespace Telerik.XamarinForms.Primitives
 
         private readonly BoxView _outside;
         private View _placementTarget;
-        private ContentPage _hostPage;
-        private View _pageContent;
 
         public RadPopup()
         {
@@ -110,17 +109,14 @@ namespace Telerik.XamarinForms.Primitives
 
         private void Detach()
         {
-            Close();
+            IsVisible = false;
             _placementTarget.BindingContextChanged -= OnTargetBindingContextChanged;
             _placementTarget = null;
         }
 
         private void OnTargetBindingContextChanged(object sender, System.EventArgs e)
         {
-            if (_hostPage == null)
-            {
-                SetInheritedBindingContext(this, _placementTarget.BindingContext);
-            }
+            SetInheritedBindingContext(this, _placementTarget.BindingContext);
         }
 
         private void OnContentChanged(View oldContent, View newContent)
@@ -140,60 +136,7 @@ namespace Telerik.XamarinForms.Primitives
 
         private void UpdateOpenState()
         {
-            if (IsOpen)
-            {
-                Open();
-            }
-            else
-            {
-                Close();
-            }
-        }
-
-        private void Open()
-        {
-            if (_hostPage != null || _placementTarget == null)
-            {
-                return;
-            }
-
-            var page = _placementTarget.Parent;
-            while (page != null && !(page is ContentPage))
-            {
-                page = page.Parent;
-            }
-
-            if (!(page is ContentPage contentPage))
-            {
-                return;
-            }
-
-            _hostPage = contentPage;
-            _pageContent = contentPage.Content;
-            var overlay = new Grid();
-            contentPage.Content = overlay;
-            overlay.Children.Add(_pageContent);
-            overlay.Children.Add(this);
-            IsVisible = true;
-        }
-
-        private void Close()
-        {
-            IsVisible = false;
-            var page = _hostPage;
-            if (page == null)
-            {
-                return;
-            }
-
-            var overlay = (Grid)page.Content;
-            var pageContent = _pageContent;
-            _hostPage = null;
-            _pageContent = null;
-            overlay.Children.Remove(this);
-            overlay.Children.Remove(pageContent);
-            page.Content = pageContent;
-            SetInheritedBindingContext(this, _placementTarget?.BindingContext);
+            IsVisible = IsOpen && _placementTarget != null;
         }
     }
 }

@@ -141,6 +141,25 @@ namespace Enhanced.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void A_refused_save_keeps_the_picked_relationship_and_state_and_the_next_save_goes_through()
+        {
+            var edit = EditDetails(OpenContact(OpenContacts(), "Ben"));
+            var picked = (edit.ViewModel.Relationship.Value, edit.ViewModel.State.Value);
+            var firstName = Field(edit, "FirstName");
+            firstName.Text = "";
+            Click(edit, "Save");
+            MainLoop.RunUntilIdle();
+            Assert.True(edit.PopupDetails.IsOpen);
+            Click(RadPopup.GetPopup(edit.Content), edit.PopupDetails.ButtonText);
+
+            Assert.Equal(picked, (edit.ViewModel.Relationship.Value, edit.ViewModel.State.Value));
+            firstName.Text = "Ben";
+            Click(edit, "Save");
+            TestApp.WaitFor(() => TestApp.Shown<UpdateContactDetailsPage>() == null ? TestApp.Shown<ContactDetailsPage>() : null, "details page after saving");
+            Assert.Equal(("Ben", picked.Item1, picked.Item2), (Kept("Ben").FirstName, Kept("Ben").Relationship, Kept("Ben").HomeAddress.State));
+        }
+
+        [Fact]
         public void A_changed_collection_authorisation_shows_on_the_details_page_and_is_kept()
         {
             var details = OpenContact(OpenContacts(), "Margaret");

@@ -63,7 +63,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             http.PostAsync(server + "standin/billing?succeed=" + succeed, null).GetAwaiter().GetResult().EnsureSuccessStatusCode();
         }
 
-        private static void Click(Page page, string text) =>
+        private static void Click(Element page, string text) =>
             MainLoop.Post(() => TestApp.All(page).OfType<Button>().Single(b => b.Text == text).SendClicked());
 
         private static BillingDetailViewModel Slide(BillingDetailListingPage listing, string serviceName) =>
@@ -166,11 +166,13 @@ namespace Enhanced.Mobile.Tests.Jobs
             Click(select, "Use new contact");
             form = TestApp.WaitFor(() => TestApp.Shown<EditBillingContactPage>() is EditBillingContactPage f && f != form ? f : null, "empty form");
             Assert.Null(form.ViewModel.FirstName.Value);
+            form.ViewModel.State.Value = "VIC";
             Click(form, "Next");
             TestApp.WaitFor(() => form.PopupDetails.IsOpen ? form : null, "validation popup");
             Assert.False(form.ViewModel.IsFormValid);
             Assert.False(form.ViewModel.FirstName.IsValid);
             Assert.Same(form, TestApp.Shown<EditBillingContactPage>());
+            Click(Telerik.XamarinForms.Primitives.RadPopup.GetPopup(form.Content), form.PopupDetails.ButtonText);
 
             var vm = form.ViewModel;
             vm.FirstName.Value = "Pat";
@@ -179,7 +181,6 @@ namespace Enhanced.Mobile.Tests.Jobs
             vm.Email.Value = "pat.payer@example.com";
             vm.Address.Value = "1 Bell Street";
             vm.Suburb.Value = "Coburg";
-            vm.State.Value = "VIC";
             vm.Postcode.Value = "3058";
             Click(form, "Next");
 
