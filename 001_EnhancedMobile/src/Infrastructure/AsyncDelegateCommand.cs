@@ -6,7 +6,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Enhanced.Mobile.Contracts;
+using Enhanced.Mobile.Exceptions;
 using Enhanced.Mobile.Forms.Contracts;
+using Enhanced.Mobile.Forms.Resources.Localisation;
 using Enhanced.Mobile.Resources;
 using MvvmCross;
 
@@ -16,7 +18,7 @@ namespace Enhanced.Mobile.Infrastructure
     /// Runs an asynchronous action and refuses to run again until it has finished. A canExecute
     /// such as () => CanRefresh names a view model property that the command keeps true while it
     /// is free and false while it runs, so the view can show progress. A failure is reported to
-    /// the exception service and shown to the user; a cancellation is not.
+    /// the exception service and shown to the user in the app's own words; a cancellation is not.
     /// </summary>
     public class AsyncDelegateCommand<T> : ICommand
     {
@@ -88,10 +90,13 @@ namespace Enhanced.Mobile.Infrastructure
         {
             await Mvx.IoCProvider.Resolve<IExceptionService>().HandleExceptionAsync(exception);
 
-            // A request that never reached the server carries no status code.
+            // A request that never reached the server carries no status code; a forced update tells
+            // the parent to update; any other failure gets the app's own words, not .NET's.
             var message = exception is HttpRequestException httpRequestException && httpRequestException.StatusCode == null
                 ? AsyncDelegateCommandResources.InternetConnectionError
-                : exception.Message;
+                : exception is MinimumAppVersionException
+                    ? exception.Message
+                    : AppResources.PaymentDetails_RetrieveErrorTryAgain;
             await Mvx.IoCProvider.Resolve<IUserInteraction>().AlertAsync(message, AsyncDelegateCommandResources.HandleExceptionAlertTitle);
         }
     }

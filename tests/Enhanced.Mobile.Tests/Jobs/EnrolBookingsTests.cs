@@ -94,7 +94,7 @@ namespace Enhanced.Mobile.Tests.Jobs
                 var alerts = Acr.UserDialogs.UserDialogs.Alerts.Count;
                 Row(status.View, ChangeDayStatusViewModelResources.CreateChangeActionText).PerformClick();
                 var refusal = TestApp.WaitFor(() => Acr.UserDialogs.UserDialogs.Alerts.Skip(alerts).FirstOrDefault(), "the refusal's alert");
-                Assert.NotEqual(ChangeDayStatusViewModelResources.AlertTitle, refusal.Title);
+                Assert.Equal(("Something went wrong", Enhanced.Mobile.Forms.Resources.Localisation.AppResources.PaymentDetails_RetrieveErrorTryAgain), (refusal.Title, refusal.Message));
                 WaitForColour(calendar, tuesday, Colors.Full);
                 Assert.Null(Entry(tuesday));
             }
