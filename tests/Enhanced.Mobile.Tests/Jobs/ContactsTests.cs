@@ -144,7 +144,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         public void A_refused_save_keeps_the_picked_relationship_and_state_and_the_next_save_goes_through()
         {
             var edit = EditDetails(OpenContact(OpenContacts(), "Ben"));
-            var picked = (edit.ViewModel.Relationship.Value, edit.ViewModel.State.Value);
+            var picked = (Relationship: edit.ViewModel.Relationship.Value, State: edit.ViewModel.State.Value);
             var firstName = Field(edit, "FirstName");
             firstName.Text = "";
             Click(edit, "Save");
@@ -156,7 +156,7 @@ namespace Enhanced.Mobile.Tests.Jobs
             firstName.Text = "Ben";
             Click(edit, "Save");
             TestApp.WaitFor(() => TestApp.Shown<UpdateContactDetailsPage>() == null ? TestApp.Shown<ContactDetailsPage>() : null, "details page after saving");
-            Assert.Equal(("Ben", picked.Item1, picked.Item2), (Kept("Ben").FirstName, Kept("Ben").Relationship, Kept("Ben").HomeAddress.State));
+            Assert.Equal(("Ben", picked.Relationship, picked.State), (Kept("Ben").FirstName, Kept("Ben").Relationship, Kept("Ben").HomeAddress.State));
         }
 
         [Fact]

@@ -138,7 +138,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         {
             var journals = OpenTab<DailyJournalsView>("Daily Journals");
             WaitForCounts(4, 2, 8);
-            // The journals' page that the pager let go keeps no list that a filter change would lay out.
+            // The pages the pager lets go keep lists that a filter change must not lay out.
             Assert.True(TabBar.SelectTab("Filters"));
             TestApp.WaitFor(() => Tab<FiltersView>(), "filters tab");
             Assert.True(TabBar.SelectTab("DailyJournals"));
