@@ -32,9 +32,13 @@ namespace Enhanced.Mobile.Providers
 
         public EnrolContentAvailableService(IAuthenticationService authenticationService, IUnitOfWork unitOfWork)
         {
-            // Sign-out drops the cached rolls so the next user never sees the previous user's
-            // children. The provider/service cache is left as is here.
-            authenticationService.SignedOut += (c, e) => ChildRolls = EmptyChildRolls;
+            // Sign-out drops the cached rolls and the provider/service map built from them, so the
+            // next user never sees the previous user's children or enrolments.
+            authenticationService.SignedOut += (c, e) =>
+            {
+                ChildRolls = EmptyChildRolls;
+                _providerServiceIds.Clear();
+            };
             _authenticationService = authenticationService;
             _unitOfWork = unitOfWork;
         }

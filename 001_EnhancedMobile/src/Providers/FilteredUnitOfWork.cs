@@ -103,8 +103,15 @@ namespace Enhanced.Mobile.Providers
             OnRefreshing();
             try
             {
-                //calling this first to wait for any currently running refresh task to complete.
-                await AwaitRefreshTaskAsync();
+                //calling this first to wait for any currently running refresh task to complete. Its
+                //failure is reported to the call that started it, so this call still refreshes.
+                try
+                {
+                    await AwaitRefreshTaskAsync();
+                }
+                catch (Exception)
+                {
+                }
 
                 // Stored together with the task so AwaitRefreshTaskAsync can tell cancellation
                 // through this token apart from other failures.

@@ -205,11 +205,12 @@ namespace Enhanced.Mobile.Providers
             // Saves the task and its token so the next call can wait on it, and so a cancellation
             // of this call is swallowed there instead of failing the later call.
             _setCancellationToken = cancellationToken;
-            _setTask = Task.WhenAll(notificationTasks);
+            var setTask = _setTask = Task.WhenAll(notificationTasks);
             
-            // Exceptions are passed on to the caller, but the stored task is cleared in every
-            // case.
+            // Exceptions, this call's own cancellation included, are passed on to the caller, but
+            // the stored task is cleared in every case.
             await AwaitSetTaskAsync();
+            await setTask;
         }
 
         private async Task DeleteRegistrationAsync(CancellationToken cancellationToken)

@@ -386,8 +386,6 @@ namespace Enhanced.Mobile.XamarinFormsIntegration
             CancellationToken cancellationToken)
             where TViewModel : IMvxViewModel<FormsTemplateParameters>
         {
-            // The cancellation token from the caller is not passed on; default(CancellationToken)
-            // is used, so the navigation itself cannot be cancelled.
             await _mvxNavigationService.Navigate<TViewModel, FormsTemplateParameters>(
             new FormsTemplateParameters
             {
@@ -400,7 +398,7 @@ namespace Enhanced.Mobile.XamarinFormsIntegration
                 NavigationColor = navigationColor
             },
             new MvxBundle(null),
-            default(CancellationToken));
+            cancellationToken);
 
             // Analytics is reported only after the navigation awaits without throwing, and uses
             // the real page view model's type, not the template's.

@@ -97,7 +97,7 @@ namespace Enhanced.Mobile.Tests.Jobs
         }
 
         [Fact]
-        public void A_notification_for_an_observation_opens_it_after_sign_in()
+        public void A_notification_for_an_observation_opens_it_after_sign_in_and_lifts_the_loading_overlay()
         {
             SignInTests.StartSignedOut();
             TestApp.Start(Notification(("childIds", "3"), ("observationId", "2")));
@@ -106,6 +106,8 @@ namespace Enhanced.Mobile.Tests.Jobs
             Assert.Null(TestApp.SignIn(signIn, Linh, LinhPassword));
 
             Shows<ObservationTabBarViewModel>(vm => vm.NavigationItemTitle == TestApp.Store.Observations.Single(o => o.ObservationId == 2).Title, "observation 2");
+            var drawer = (DrawerView)ActivityStack.Top;
+            Assert.True(MainLoop.RunUntil(() => !drawer.IsLoadingNotification, TimeSpan.FromSeconds(10)), "the loading overlay stays");
         }
 
         [Fact]

@@ -92,8 +92,8 @@ namespace Enhanced.Mobile.ViewModels.Shared
 
         /// <summary>
         /// async void, because the messenger expects a void callback. Every exception must be
-        /// caught here, since nothing else can observe it. The loading flag is cleared only when
-        /// something fails; on success it stays as it is.
+        /// caught here, since nothing else can observe it. The loading flag is cleared once the
+        /// navigation has finished or failed.
         /// </summary>
         private async void OnHandleNotificationMessage(HandleNotificationMessage handleNotificationMessage)
         {
@@ -107,6 +107,7 @@ namespace Enhanced.Mobile.ViewModels.Shared
                 // The work runs through the authentication service's cancellation scope, so a
                 // sign-out can cancel a half-finished notification navigation.
                 await _authenticationService.ExecuteWithCancellationTokenAsync(cancellationToken => OnHandleNotificationMessageAsync(handleNotificationMessage, cancellationToken));
+                IsLoadingNotification = false;
             }
             catch (Exception exception)
             {
@@ -321,9 +322,9 @@ namespace Enhanced.Mobile.ViewModels.Shared
             // _isFirstRun comes back false, so a re-created view keeps its current screen instead
             // of jumping back to the default one.
             SwitchViewModel(DefaultViewModel);
-            // Cleared only after SwitchViewModel has started the command, so that ShowObvitroTab
-            // still sees _isFirstRun as true and adds its delay before sending the presentation
-            // hint.
+            // Cleared only after SwitchViewModel has started the command, so that ShowObvitroTab,
+            // which reads _isFirstRun before its first await, still sees it as true and adds its
+            // delay before sending the presentation hint.
             _isFirstRun = false;
         }
 
@@ -567,9 +568,8 @@ namespace Enhanced.Mobile.ViewModels.Shared
             {
                 // A cached negative result is checked again with the service, so payment details
                 // added since Initialize are picked up. A positive result is never fetched again.
-                // This needs Initialize to have finished first; otherwise HasPaymentDetailsResult
-                // is null.
-                if (!HasPaymentDetailsResult.HasPaymentMethodDetails)
+                // Before Initialize has finished there is no result yet, so it is fetched here.
+                if (HasPaymentDetailsResult?.HasPaymentMethodDetails != true)
                 {
                     HasPaymentDetailsResult = await _paymentDetailsService.HasPaymentDetailsAsync(CancellationToken.None);
                 }
@@ -635,11 +635,12 @@ namespace Enhanced.Mobile.ViewModels.Shared
         {
             if (_obvitroContentAvailableService.ContentAvailable)
             {
+                var isFirstRun = _isFirstRun;
                 await ShowViewModel<ObvitroTabBarViewModel>();
 
                 // Only on the very first screen switch does the tab bar need extra time before it
                 // can accept a hint. Later switches send the hint straight away.
-                if (_isFirstRun)
+                if (isFirstRun)
                 {
                     //need to delay for this as view model isn't ready to accept presentation hints straight away
                     await Task.Delay(_platformService.ShowViewModelDelay);
