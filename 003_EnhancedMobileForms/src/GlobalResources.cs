@@ -128,7 +128,7 @@ namespace Enhanced.Mobile.Forms
 
         public Style SubtitleBold => new Style(typeof(Label)) { BasedOn = SubtitleBase, Setters = { new Setter() { Property = Label.FontFamilyProperty, Value = BoldFontFamily } } };
 
-        public Style SubtitleThin => new Style(typeof(Label)) { BasedOn = SubtitleBase, Setters = { new Setter() { Property = Label.FontFamilyProperty, Value = RegularFontFamily } } };
+        public Style SubtitleThin => new Style(typeof(Label)) { BasedOn = SubtitleBase, Setters = { new Setter() { Property = Label.FontFamilyProperty, Value = ThinFontFamily } } };
 
         private Style BodyBase => new Style(typeof(Label)) { Setters = { new Setter { Property = Label.TextColorProperty, Value = Charcoal }, new Setter { Property = Label.FontSizeProperty, Value = 18 } } };
 

@@ -106,16 +106,21 @@ namespace Enhanced.Mobile.Tests.Jobs
             var edit = TestApp.WaitFor(TestApp.Shown<Enhanced.Mobile.Forms.Shared.Pages.UpdatePaymentDetailsPage>, "Edit Payment Details");
 
             BillingSucceeds(true);
+            var browser = edit.FindByName<WebView>("TestWebView");
             try
             {
-                Assert.Equal("https://www.zalnevel.com.au", Browse(edit.FindByName<WebView>("TestWebView")));
+                Assert.Equal("https://www.zalnevel.com.au", Browse(browser));
             }
             finally
             {
                 BillingSucceeds(false);
             }
 
+            // A redirect raises Navigating to the completion address once more: no second save and pop.
+            MainLoop.Post(() => browser.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, browser.Source, "https://www.zalnevel.com.au")));
             ShownAgain<PaymentDetailListingPage>(list.ViewModel, "the list again");
+            MainLoop.RunFor(TimeSpan.FromSeconds(2));
+            Assert.Same(list.ViewModel, TestApp.Shown<PaymentDetailListingPage>()?.BindingContext);
             string Saved()
             {
                 lock (TestApp.Store.Gate)

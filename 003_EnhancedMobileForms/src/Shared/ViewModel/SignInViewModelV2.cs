@@ -374,13 +374,14 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                             {
                                 await UserHasSignedIn(cancellationToken);
                             }
-                            catch (Exception)
+                            catch (Exception exception)
                             {
                                 // UserHasSignedIn handles refresh failures itself, so this catches
                                 // failures in navigation or publishing. The session is signed out
-                                // before rethrowing.
+                                // and the error is reported and shown, as nothing above observes it.
                                 await _authenticationService.SignOut(cancellationToken);
-                                throw;
+                                await _exceptionService.HandleExceptionAsync(exception);
+                                SetError(false);
                             }
                         }
                     }
@@ -391,7 +392,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                 }
                 finally
                 {
-                    // Clears the spinner on every path, including the rethrow.
+                    // Clears the spinner on every path.
                     IsLoading = false;
                 }
             }

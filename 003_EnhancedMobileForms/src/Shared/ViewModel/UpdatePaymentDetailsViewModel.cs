@@ -141,8 +141,9 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
         private async void OnNavigating(object obj)
         {
             IsLoading = true;
+            // A later event to the completion address, such as a redirect, is not saved again.
             if (obj is NavigatingEventArgs navigatingEventArgs &&
-                navigatingEventArgs.Url.StartsWith(PaymentCompletedUrl))
+                navigatingEventArgs.Url.StartsWith(PaymentCompletedUrl) && EditInProgress)
             {
                 await UpdatePaymentMethodDetailsAsync();
             }
@@ -157,11 +158,10 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                 // The pop sits inside the wrapped action, so a failed save leaves the page through
                 // HandleErrorAsync instead.
                 await _navigationService.PopAsync(CancellationToken.None);
+                // Only a save that went through is reported and announced.
+                _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
+                MessagingCenter.Send(this, "PaymentMethodDetailsUpdated");
             });
-            // These run whether or not the save succeeded, because InvokeWebActionAsync catches
-            // every exception.
-            _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
-            MessagingCenter.Send(this, "PaymentMethodDetailsUpdated");
         }
 
         private async Task InvokeWebActionAsync(Func<CancellationToken, Task> webAction)

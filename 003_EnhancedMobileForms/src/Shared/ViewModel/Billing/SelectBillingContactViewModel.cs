@@ -123,11 +123,13 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
                 {
                     Contacts.Add(contactDto);
                 }
+
+                HasError = false;
             }
             catch (Exception)
             {
                 // If GetContacts throws, Clear is never reached and any previously loaded contacts
-                // stay listed. HasError is not reset on a later success.
+                // stay listed. A later success clears HasError.
                 HasError = true;
             }
             finally

@@ -209,9 +209,13 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
 
             if (navigatingEvent.Url.StartsWith(EnterprisePaymentCompletedUrl.AbsoluteUri))
             {
-                // Prefix match, so any path or query under the completion URL is caught too.
+                // Prefix match, so any path or query under the completion URL is caught too. A
+                // later event to it, such as a redirect, is not saved again.
                 navigatingEvent.Cancel();
-                await UpdateEnterprisePaymentMethodDetailsAsync();
+                if (EditInProgress)
+                {
+                    await UpdateEnterprisePaymentMethodDetailsAsync();
+                }
             }
             else if (string.Equals(navigatingEvent.Url, _configuration.DirectDebitConfiguration.SuccessRedirectUrl))
             {
@@ -238,11 +242,9 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
                     PaymentDetailsParameters.GatewayAccountId, cancellationToken);
 
                 await NavigateToBillingDetailListingPage();
+                // Only an update that went through is reported.
+                _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
             });
-
-            // Reached whether or not the update succeeded, because InvokeWebActionAsync handles
-            // its own exceptions.
-            _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
         }
 
         /// <summary>
