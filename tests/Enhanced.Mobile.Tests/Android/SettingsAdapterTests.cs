@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Android.Support.V7.Widget;
+using Android.Views;
 using Enhanced.Mobile.Android.Controls.Adapters;
 using Xunit;
 
@@ -33,6 +34,33 @@ namespace Enhanced.Mobile.Tests.Android
             toggle.Checked = true;
             Assert.False(toggle.Checked);
             Assert.Equal(new[] { true, false }, asked);
+        }
+
+        [Fact]
+        public void A_rebound_holder_shows_and_acts_for_its_new_row_only()
+        {
+            var asked = new List<string>();
+            var clicked = new List<SettingSection>();
+            var adapter = new SettingsAdapter(new List<SettingsRow>
+            {
+                new SwitchSettingsRow(SettingSection.PushNotifications, "Daily Journals", false, value => { asked.Add("journals " + value); return true; }),
+                new SwitchSettingsRow(SettingSection.PushNotifications, "Observations", true, value => { asked.Add("observations " + value); return true; }),
+                new DisclosureSettingsRow(SettingSection.PushNotifications, "Frequency", "Daily"),
+                new DisclosureSettingsRow(SettingSection.Legal, "Acknowledgements", ""),
+            });
+            adapter.ItemClick += (_, section) => clicked.Add(section);
+
+            var switchHolder = (SwitchSettingsItemViewHolder)Bind(adapter, 0);
+            adapter.OnBindViewHolder(switchHolder, 1);
+            switchHolder.Switch.PerformClick();
+            Assert.Equal(new[] { "observations False" }, asked);
+
+            var disclosure = (DisclosureSettingsItemViewHolder)Bind(adapter, 2);
+            Assert.Equal(ViewStates.Gone, disclosure.Title.Visibility);
+            adapter.OnBindViewHolder(disclosure, 3);
+            Assert.Equal(ViewStates.Visible, disclosure.Title.Visibility);
+            disclosure.Clickable.PerformClick();
+            Assert.Equal(new[] { SettingSection.Legal }, clicked);
         }
     }
 }

@@ -203,7 +203,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             base.OnViewDetachedFromWindow(holder);
         }
 
-        public override int ItemCount => TypedItemsSource.Count;
+        public override int ItemCount => TypedItemsSource?.Count ?? 0;
 
         private class TextViewHolder : DefaultViewHolder
         {
@@ -431,14 +431,15 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                     if ((base.DataContext as TableCommandRowViewModel)?.SelectedCommand != null)
                     {
                         _canExecuteSubscription = ((TableRowViewModel)base.DataContext).SelectedCommand.WeakSubscribe(TableCommandRowViewModelOnCanExecuteChanged);
+                        TableCommandRowViewModelOnCanExecuteChanged(((TableRowViewModel)base.DataContext).SelectedCommand, EventArgs.Empty);
                     }
                 }
             }
 
             /// <summary>
-            /// Visibility updates only when the command raises CanExecuteChanged; nothing sets it
-            /// at bind time. Invisible rather than Gone keeps the row's size steady while the two
-            /// views swap.
+            /// Visibility follows the command: set at bind time and again whenever the command
+            /// raises CanExecuteChanged. Invisible rather than Gone keeps the row's size steady
+            /// while the two views swap.
             /// </summary>
             private void TableCommandRowViewModelOnCanExecuteChanged(object sender, EventArgs eventArgs)
             {

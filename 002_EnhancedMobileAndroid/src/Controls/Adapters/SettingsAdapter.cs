@@ -82,10 +82,11 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                     var switchSettingsRow = (SwitchSettingsRow) row;
                     var switchItemViewHolder = (SwitchSettingsItemViewHolder) holder;
 
+                    // The handler of the row the holder showed before goes first, so neither the
+                    // checked state below nor a toggle runs it for this row.
+                    switchItemViewHolder.Switch.CheckedChange -= switchItemViewHolder.CheckedChange;
                     switchItemViewHolder.Switch.Checked = switchSettingsRow.Checked;
-                    // A handler is added on every bind and none is removed, so a recycled switch
-                    // holds handlers for earlier rows.
-                    switchItemViewHolder.Switch.CheckedChange += (b, eventArgs) =>
+                    switchItemViewHolder.CheckedChange = (b, eventArgs) =>
                     {
                         // The row callback returns false to refuse the change; the switch is then
                         // set back, which raises CheckedChange again with the reverted value.
@@ -95,11 +96,14 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                         if (!success)
                             switchItemViewHolder.Switch.Checked = !eventArgs.IsChecked;
                     };
+                    switchItemViewHolder.Switch.CheckedChange += switchItemViewHolder.CheckedChange;
                     break;
                 case DisclosureViewType:
                     var disclosureSettingsViewHolder = (DisclosureSettingsItemViewHolder) holder;
                     
-                    disclosureSettingsViewHolder.Clickable.Click += (b, eventArgs) => OnClick(row.Title);
+                    disclosureSettingsViewHolder.Clickable.Click -= disclosureSettingsViewHolder.Click;
+                    disclosureSettingsViewHolder.Click = (b, eventArgs) => OnClick(row.Title);
+                    disclosureSettingsViewHolder.Clickable.Click += disclosureSettingsViewHolder.Click;
                     
                     FontAwesomeManager.Awesomify(disclosureSettingsViewHolder.Disclosure, FontAwesome.AngleRight);
                     // Disclosure rows also carry a detail text, so they reuse the detail binding
@@ -127,12 +131,12 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             // NOTE: This stops the title redisplaying in each row
             if (position > 0 && settingsRow.Title == _rows[position - 1].Title)
             {
-                // The title is never made visible again in the other branch, so a recycled holder
-                // that hid it stays hidden.
                 settingsViewHolder.Title.Visibility = ViewStates.Gone;
             }
             else
             {
+                // Shown again, as a recycled holder may have hidden it for another row.
+                settingsViewHolder.Title.Visibility = ViewStates.Visible;
                 settingsViewHolder.Title.Text = settingsRow.Title.Humanize(LetterCasing.AllCaps);
             }
             
@@ -202,6 +206,9 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
         public RelativeLayout Clickable { get; }
         
         public TextView Disclosure { get; }
+
+        /// <summary>The click handler of the row bound last, so a rebind can remove it.</summary>
+        public EventHandler Click { get; set; }
     }
 
     class DetailSettingsItemViewHolder : SettingsItemViewHolder
@@ -222,6 +229,9 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
         }
         
         public SwitchCompat Switch { get; }
+
+        /// <summary>The checked-change handler of the row bound last, so a rebind can remove it.</summary>
+        public EventHandler<CompoundButton.CheckedChangeEventArgs> CheckedChange { get; set; }
     }
 
     abstract class SettingsItemViewHolder : RecyclerView.ViewHolder
