@@ -86,8 +86,8 @@ namespace Enhanced.Mobile.Android.Views
             
             set.Apply();
 
-            // Kept so OnDestroy can dispose it; the weak subscription does not keep this fragment
-            // alive from the view model side.
+            // Kept so OnDestroyView can dispose it; the weak subscription does not keep this
+            // fragment alive from the view model side.
             _canActionSubscription = ViewModel.WeakSubscribe(
                 () => ViewModel.CanAction,
                 ViewModelOnCanActionPropertyChanged);
@@ -118,16 +118,17 @@ namespace Enhanced.Mobile.Android.Views
 
         #region Lifecycle
 
-        public override void OnDestroy()
+        public override void OnDestroyView()
         {
-            // Guarded and nulled so a repeated OnDestroy does not dispose twice.
+            // Disposed with the view the handler updates; the next view's first resume subscribes
+            // again. Guarded and nulled so a repeated call does not dispose twice.
             if (_canActionSubscription != null)
             {
                 _canActionSubscription.Dispose();
                 _canActionSubscription = null;
             }
 
-            base.OnDestroy();
+            base.OnDestroyView();
         }
         
         private IDisposable _canActionSubscription;

@@ -51,7 +51,8 @@ namespace Enhanced.Mobile.Android.XamarinFormsIntegration
             var fragment = ViewModel.ContentPage.CreateSupportFragment(this);
             var transaction = SupportFragmentManager.BeginTransaction();
 
-            transaction.Add(ContentViewId, fragment);
+            // Replace, not Add: a recreated activity has its old page fragment restored there.
+            transaction.Replace(ContentViewId, fragment);
             transaction.Commit();
 
             RightButton.Text = ViewModel.ModalDismissButtonText;

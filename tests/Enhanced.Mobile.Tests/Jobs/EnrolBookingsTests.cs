@@ -111,8 +111,16 @@ namespace Enhanced.Mobile.Tests.Jobs
         public void The_legend_and_selection_tabs_list_their_rows_and_swiping_to_the_last_month_adds_one()
         {
             var calendar = OpenOliviasPossums();
+            var calendarScreen = Fragment<CalendarView>();
             var months = calendar.MonthViewModels;
             Assert.Equal(2, months.Count);
+
+            // The loading cover, faded out once, shows again when loading starts without a fade.
+            calendar.StopLoading();
+            MainLoop.RunUntilIdle();
+            calendar.StartLoading(false);
+            Assert.Equal((ViewStates.Visible, 1f), (calendar.GetChildAt(1).Visibility, calendar.GetChildAt(1).Alpha));
+            calendar.StopLoading();
 
             Swipe(calendar);
             TestApp.WaitFor(() => months.Count == 3 ? months : null, "a third month");
@@ -126,6 +134,10 @@ namespace Enhanced.Mobile.Tests.Jobs
             var selection = TestApp.WaitFor(Fragment<SelectionsView>, "selection tab");
             Assert.Equal(new[] { "Child", "Olivia Citizen", "Service", "Little Acorns Brunswick", "Roll", "Possums (0-2 yrs)" },
                 TestApp.WaitFor(() => Texts(selection.View).Count() >= 6 ? Texts(selection.View).ToArray() : null, "selection rows"));
+
+            // Back to the rooms: the calendar's view goes, and the screen is disposed without it.
+            ActivityStack.PressBack();
+            TestApp.WaitFor(() => calendarScreen.View == null ? calendarScreen : null, "the calendar's view gone").Dispose();
         }
 
         private sealed class AvailabilityCache : Enhanced.Mobile.Contracts.IRollAvailabilityCacheService

@@ -97,6 +97,23 @@ namespace Enhanced.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void On_a_tablet_settings_open_as_a_dialog_of_nine_tenths_of_the_screen()
+        {
+            var metrics = global::Android.Content.Res.Resources.System.DisplayMetrics;
+            var phone = (metrics.WidthPixels, metrics.HeightPixels, metrics.Density);
+            (metrics.WidthPixels, metrics.HeightPixels, metrics.Density) = (1600, 2560, 2f);
+            try
+            {
+                var settings = OpenSettings();
+                Assert.Equal((1440, 2304), (settings.Window.Attributes.Width, settings.Window.Attributes.Height));
+            }
+            finally
+            {
+                (metrics.WidthPixels, metrics.HeightPixels, metrics.Density) = phone;
+            }
+        }
+
+        [Fact]
         public void A_notification_for_an_observation_opens_it_after_sign_in()
         {
             SignInTests.StartSignedOut();

@@ -160,6 +160,8 @@ namespace Enhanced.Mobile.Android.Controls.Calendar
             }
             else
             {
+                // An earlier StopLoading faded the overlay out, so it is made opaque again.
+                _refresherLayout.Alpha = 1;
                 action();
             }
         }

@@ -26,7 +26,11 @@ namespace Enhanced.Mobile.Android.Views.Base
 
         protected override void OnStart()
         {
-            Window.SetLayout(-1, -1);
+            // Only phone-width screens fill the screen; wider ones keep the size set in OnCreate.
+            if (this.IsLessThanPhoneWidth())
+            {
+                Window.SetLayout(-1, -1);
+            }
 
             base.OnStart();
         }
@@ -40,7 +44,7 @@ namespace Enhanced.Mobile.Android.Views.Base
             SupportRequestWindowFeature((int)WindowFeatures.NoTitle);
             SetContentView(LayoutId);
 
-            // Phone-width screens keep the layout's own size. Wider ones are scaled, so a
+            // Phone-width screens are filled in OnStart. Wider ones are scaled, so a
             // 1600x2560 portrait screen gives a 1440x2304 dialog.
             if (!this.IsLessThanPhoneWidth())
             {

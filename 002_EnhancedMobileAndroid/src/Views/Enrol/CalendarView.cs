@@ -25,7 +25,7 @@ namespace Enhanced.Mobile.Android.Views.Enrol
 
         public override bool HasAccessToMenu => false;
 
-        private Controls.Calendar.CalendarView Calendar => View.FindViewById<Controls.Calendar.CalendarView>(2131558744);
+        private Controls.Calendar.CalendarView Calendar => View?.FindViewById<Controls.Calendar.CalendarView>(2131558744);
 
         private IDisposable _calendarViewModelOnRefreshingPropertyChangedSubscription;
         private IDisposable _handleChangeDayMessageSubscription;
@@ -37,9 +37,9 @@ namespace Enhanced.Mobile.Android.Views.Enrol
         {
             if (disposing)
             {
-                // Calendar is looked up through View, so this needs the view to still exist while
-                // disposing.
-                Calendar.Dispose();
+                // Calendar is looked up through View, so it is disposed here only while the view
+                // still exists.
+                Calendar?.Dispose();
             }
 
             base.Dispose(disposing);
