@@ -33,7 +33,7 @@ namespace Enhanced.Mobile.Tests.Android
             var toggle = ((SwitchSettingsItemViewHolder)Bind(adapter, 2)).Switch;
             toggle.Checked = true;
             Assert.False(toggle.Checked);
-            Assert.Equal(new[] { true, false }, asked);
+            Assert.Equal(new[] { true }, asked);
         }
 
         [Fact]

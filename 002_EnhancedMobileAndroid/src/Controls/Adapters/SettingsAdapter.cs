@@ -89,7 +89,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                     switchItemViewHolder.CheckedChange = (b, eventArgs) =>
                     {
                         // The row callback returns false to refuse the change; the switch is then
-                        // set back, which raises CheckedChange again with the reverted value.
+                        // set back, which raises no CheckedChange from inside this handler.
                         var success = switchSettingsRow.CheckedChange(eventArgs.IsChecked);
                         
                         // NOTE: Revert if unsuccessful

@@ -243,7 +243,12 @@ namespace Android.Widget
             _checked = LayoutAttributes.Boolean(attrs, "checked") ?? false;
         }
 
-        /// <summary>Changing it raises CheckedChange (setting the same value does not).</summary>
+        private bool _broadcasting;
+
+        /// <summary>
+        /// Changing it raises CheckedChange (setting the same value does not, nor does a change
+        /// made from inside a CheckedChange handler).
+        /// </summary>
         public bool Checked
         {
             get => _checked;
@@ -255,7 +260,20 @@ namespace Android.Widget
                 }
 
                 _checked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                if (_broadcasting)
+                {
+                    return;
+                }
+
+                _broadcasting = true;
+                try
+                {
+                    CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                }
+                finally
+                {
+                    _broadcasting = false;
+                }
             }
         }
 
