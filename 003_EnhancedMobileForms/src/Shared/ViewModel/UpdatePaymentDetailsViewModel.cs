@@ -13,7 +13,6 @@ using Enhanced.Mobile.Forms.Shared.Converters;
 using Enhanced.Mobile.Forms.Shared.Parameters.Billing;
 using Xamarin.Forms;
 using UserDialogs = Acr.UserDialogs.UserDialogs;
-using XF=Xamarin.Forms;
 
 namespace Enhanced.Mobile.Forms.Shared.ViewModel
 {
