@@ -330,7 +330,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
         {
             if (_configuration.ExternalBrowserUris.Contains(args.Url))
             {
-                _analyticsReporter.ReportEvent("Terms and conditions Tapped");
+                _analyticsReporter.ReportEvent(AnalyticsEventNames.TermsAndConditionsTapped);
                 args.Cancel();
 #pragma warning disable 4014
                 Browser.OpenAsync(args.Url, BrowserLaunchMode.SystemPreferred);

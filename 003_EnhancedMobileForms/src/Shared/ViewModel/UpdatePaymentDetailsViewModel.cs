@@ -158,7 +158,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                 // HandleErrorAsync instead.
                 await _navigationService.PopAsync(CancellationToken.None);
                 // Only a save that went through is reported and announced.
-                _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
+                _analyticsReporter.ReportEvent(AnalyticsEventNames.DirectDebitPaymentDetailsUpdated);
                 MessagingCenter.Send(this, "PaymentMethodDetailsUpdated");
             });
         }

@@ -256,7 +256,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
             else if (args.Url.EndsWith(_directDebitSuccessSuffix, StringComparison.OrdinalIgnoreCase))
             {
                 // Reached only when neither redirect matched. Navigation is not cancelled here.
-                _analyticsReporter.ReportEvent("Direct Debit Payment Details Created");
+                _analyticsReporter.ReportEvent(AnalyticsEventNames.DirectDebitPaymentDetailsCreated);
             }
         }
 

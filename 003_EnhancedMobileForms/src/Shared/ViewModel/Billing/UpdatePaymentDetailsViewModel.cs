@@ -243,7 +243,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Billing
 
                 await NavigateToBillingDetailListingPage();
                 // Only an update that went through is reported.
-                _analyticsReporter.ReportEvent("Direct Debit Payment Details Updated");
+                _analyticsReporter.ReportEvent(AnalyticsEventNames.DirectDebitPaymentDetailsUpdated);
             });
         }
 

@@ -128,7 +128,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
                     this.ChildAuthorisations, default);
 
                 // Analytics and the message are sent only after the service call succeeds.
-                this._analyticsReporter.ReportEvent("Contact Authorisations Updated Tapped");
+                this._analyticsReporter.ReportEvent(AnalyticsEventNames.ContactAuthorisationsUpdatedTapped);
                 // The sender is the message itself, so subscribers must use
                 // UpdatedContactAuthorisationsMessage as the sender type along with this message
                 // name. It carries the same array instance being edited.
