@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Forms.Infrastructure;
+using Enhanced.Mobile.Forms.Messaging;
 using Enhanced.Mobile.Forms.Resources.Extensions;
 using Enhanced.Mobile.Forms.Services;
 using Enhanced.Mobile.Forms.Shared.Models;
@@ -49,7 +50,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
             UnsubscribeEvents();
             // Every "PaymentMethodDetailsUpdated" message from UpdatePaymentDetailsViewModel
             // reruns the full load. This lasts until Dispose removes the subscription.
-            MessagingCenter.Subscribe<UpdatePaymentDetailsViewModel>(this, "PaymentMethodDetailsUpdated", _ => 
+            MessagingCenter.Subscribe<UpdatePaymentDetailsViewModel>(this, MessengerKeys.PaymentMethodDetailsUpdated, _ => 
             {
                 Refresh();
             });
@@ -227,7 +228,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
 
         void UnsubscribeEvents()
         {
-            MessagingCenter.Unsubscribe<UpdatePaymentDetailsViewModel>(this, "PaymentMethodDetailsUpdated");
+            MessagingCenter.Unsubscribe<UpdatePaymentDetailsViewModel>(this, MessengerKeys.PaymentMethodDetailsUpdated);
         }
 
         void Refresh()

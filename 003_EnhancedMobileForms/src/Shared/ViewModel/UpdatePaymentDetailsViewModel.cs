@@ -8,6 +8,7 @@ using System.Windows.Input;
 using Enhanced.Mobile.Forms.Analytics;
 using Enhanced.Mobile.Forms.Exceptions;
 using Enhanced.Mobile.Forms.Infrastructure;
+using Enhanced.Mobile.Forms.Messaging;
 using Enhanced.Mobile.Forms.Services;
 using Enhanced.Mobile.Forms.Shared.Converters;
 using Enhanced.Mobile.Forms.Shared.Parameters.Billing;
@@ -159,7 +160,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel
                 await _navigationService.PopAsync(CancellationToken.None);
                 // Only a save that went through is reported and announced.
                 _analyticsReporter.ReportEvent(AnalyticsEventNames.DirectDebitPaymentDetailsUpdated);
-                MessagingCenter.Send(this, "PaymentMethodDetailsUpdated");
+                MessagingCenter.Send(this, MessengerKeys.PaymentMethodDetailsUpdated);
             });
         }
 

@@ -1,4 +1,5 @@
 using Enhanced.Mobile.Forms.Infrastructure;
+using Enhanced.Mobile.Forms.Messaging;
 using Enhanced.Mobile.Forms.Shared.Parameters.Billing;
 using Enhanced.Mobile.Forms.Shared.ViewModel;
 using Enhanced.Mobile.Forms.Shared.ViewModel.Billing;
@@ -21,7 +22,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages.Billing
 		{
 			InitializeComponent();
 
-			MessagingCenter.Subscribe<Shared.ViewModel.Billing.UpdatePaymentDetailsViewModel>(this, "PaymentMethodDetailsUpdated", async (sender) =>
+			MessagingCenter.Subscribe<Shared.ViewModel.Billing.UpdatePaymentDetailsViewModel>(this, MessengerKeys.PaymentMethodDetailsUpdated, async (sender) =>
 			{
 				_refreshParameters = sender.PaymentDetailsParameters;
 			});

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Enhanced.Mobile.Forms.Analytics;
 using Enhanced.Mobile.Forms.Dto;
 using Enhanced.Mobile.Forms.Infrastructure;
+using Enhanced.Mobile.Forms.Messaging;
 using Enhanced.Mobile.Forms.Messaging.Models;
 using Enhanced.Mobile.Forms.Services;
 using Enhanced.Mobile.Forms.Shared.Models;
@@ -139,7 +140,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
                     FamilyId = this.FamilyServiceContact.FamilyId,
                     ContactId = this.FamilyServiceContact.Contact.ContactId,
                     ChildAuthorisations = this.ChildAuthorisations
-                }, "ContactAuthorisationsUpdated");
+                }, MessengerKeys.ContactAuthorisationsUpdated);
             }
             finally
             {
