@@ -31,8 +31,7 @@ namespace Enhanced.Mobile.Forms.Services
 
             var result = await _httpService.GetAsync(endpointUrl.ToString(),null, true, cancellationToken: cancellationToken);
             // If the body is the JSON literal null, this returns null instead of throwing.
-            var deserializedResult = JsonConvert.DeserializeObject<GetParentServicesResultDto>(result);
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetParentServicesResultDto>(result);
         }
 
         public async Task<GetContactDetailsDto> GetContacts(int providerId, Guid serviceId, Guid familyId,
@@ -43,9 +42,7 @@ namespace Enhanced.Mobile.Forms.Services
 
             var result = await _httpService.GetAsync(endpointUrl.ToString(), null, true, cancellationToken: cancellationToken);
 
-            var deserializedResult = JsonConvert.DeserializeObject<GetContactDetailsDto>(result);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetContactDetailsDto>(result);
         }
 
         public async Task UpdateContact(int providerId, Guid serviceId, Guid familyId, Guid contactId,
@@ -84,9 +81,7 @@ namespace Enhanced.Mobile.Forms.Services
             var result = await _httpService.GetAsync(endpointUrl.ToString(), familyIdDict, true,
                 cancellationToken: cancellationToken);
 
-            var deserializedResult = JsonConvert.DeserializeObject<GetRollBookingDetailsDto>(result);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetRollBookingDetailsDto>(result);
         }
 
         public async Task<GetCentreDetailListingDto> GetCentres(CancellationToken cancellationToken)
@@ -95,9 +90,7 @@ namespace Enhanced.Mobile.Forms.Services
             var result = await _httpService.GetAsync(endpointUrl.ToString(), null, false,
                 cancellationToken: cancellationToken);
 
-            var deserializedResult = JsonConvert.DeserializeObject<GetCentreDetailListingDto>(result);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetCentreDetailListingDto>(result);
         }
 
         public async Task<ServiceDto> GetCentre(int providerId, Guid serviceId, CancellationToken cancellationToken)
@@ -126,9 +119,7 @@ namespace Enhanced.Mobile.Forms.Services
             // The term is passed exactly as given.
             var result = await _httpService.GetAsync(endpointUrl, centreSearchParam, true, CancellationToken.None);
 
-            var deserializedResult = JsonConvert.DeserializeObject<GetCentresQueryResponse>(result);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetCentresQueryResponse>(result);
         }
 
         public async Task<bool> LinkCentre(int providerId, int serviceId)
@@ -166,9 +157,7 @@ namespace Enhanced.Mobile.Forms.Services
                 var response =
                     await _httpService.GetAsync(endpointUri.ToString(), parameters, true, cancellationToken: cancellationToken);
 
-                var deserializedResult = JsonConvert.DeserializeObject<GetPaymentDetailsDto>(response);
-
-                return deserializedResult;
+                return JsonConvert.DeserializeObject<GetPaymentDetailsDto>(response);
             }
             catch (Exception e)
             {
@@ -182,9 +171,7 @@ namespace Enhanced.Mobile.Forms.Services
                 $"/api/v1/providers/{providerId}/services/{serviceId}/families/{familyId}/payments/billingTerms");
 
             var response = await _httpService.GetAsync(endpointUri.ToString(), null, false, CancellationToken.None);
-            var deserializedResult = JsonConvert.DeserializeObject<GetBillingTermResultDto>(response);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetBillingTermResultDto>(response);
         }
 
         public async Task<GetDirectDebitConfigResponseDto> GetDirectDebitConfig(int providerId, Guid serviceId)
@@ -193,9 +180,7 @@ namespace Enhanced.Mobile.Forms.Services
                 $"/api/v1/centres/providers/{providerId}/services/{serviceId}/DirectDebitConfig");
 
             var response = await _httpService.GetAsync(endpointUri.ToString(), null, false, CancellationToken.None);
-            var deserializedResult = JsonConvert.DeserializeObject<GetDirectDebitConfigResponseDto>(response);
-
-            return deserializedResult;
+            return JsonConvert.DeserializeObject<GetDirectDebitConfigResponseDto>(response);
         }
 
         public async Task<Uri> GetDirectDebitRequestUrl(int providerId, Guid serviceId, Guid familyId,
