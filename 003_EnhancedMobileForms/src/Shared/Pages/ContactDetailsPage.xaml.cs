@@ -67,7 +67,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages
         /// The button appears once the view has scrolled past 30% of its own height; with a height
         /// of 600 it shows beyond 180.
         /// </summary>
-        private void ScrollView_Scrolled(object sender, ScrolledEventArgs e) => ScrollToTopButton.IsVisible = e.ScrollY > 0.3 * ScrollView.Height ? true : false;
+        private void ScrollView_Scrolled(object sender, ScrolledEventArgs e) => ScrollToTopButton.IsVisible = e.ScrollY > 0.3 * ScrollView.Height;
 
         public void Dispose()
         {
