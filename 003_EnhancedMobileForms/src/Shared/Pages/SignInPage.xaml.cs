@@ -55,13 +55,13 @@ namespace Enhanced.Mobile.Forms.Shared.Pages
                     if (numTriesLeft > 0) {{
                         setTimeout(function() {{
                             trySetCredentials(numTriesLeft - 1);
-                        }}, {100});
+                        }}, 100);
                     }}
 
                     return false;
                 }}
 
-                trySetCredentials({3});
+                trySetCredentials(3);
                 ";
 
             await RunScript(body);
