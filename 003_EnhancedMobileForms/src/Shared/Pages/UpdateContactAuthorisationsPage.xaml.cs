@@ -66,7 +66,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages
                     ViewModel.FamilyServiceContact.Contact.FullName));
 
                 // Runs only after the success alert is dismissed, because AlertAsync is awaited.
-                await ViewModel._navigationService.PopModalAsync(default);
+                await ViewModel.NavigationService.PopModalAsync(default);
             }
             catch (Exception)
             {

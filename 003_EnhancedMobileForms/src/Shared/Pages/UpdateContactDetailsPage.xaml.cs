@@ -86,7 +86,7 @@ namespace Enhanced.Mobile.Forms.Shared.Pages
                     // Awaited first so the page closes only after the user dismisses the
                     // confirmation.
                     await UserDialogs.Instance.AlertAsync(AppResources.UpdateContactDetails_Save_SuccessMesage);
-                    await ViewModel._navigationService.PopModalAsync(default);
+                    await ViewModel.NavigationService.PopModalAsync(default);
                 }
             }
             catch

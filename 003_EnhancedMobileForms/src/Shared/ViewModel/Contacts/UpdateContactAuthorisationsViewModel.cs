@@ -23,7 +23,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
         private readonly IParentsService _parentService;
         private readonly IMessagingCenter _messagingCenter;
         private readonly IAnalyticsReporter _analyticsReporter;
-        public readonly INavigationService _navigationService;
+        public readonly INavigationService NavigationService;
         private string _fullName;
 
         public string FullName
@@ -106,7 +106,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
             IParentsService parentService, INavigationService navigationService, IMessagingCenter messagingCenter, IAnalyticsReporter analyticsReporter)
         {
             this._parentService = parentService;
-            this._navigationService = navigationService;
+            this.NavigationService = navigationService;
             this._messagingCenter = messagingCenter;
             this._analyticsReporter = analyticsReporter;
         }

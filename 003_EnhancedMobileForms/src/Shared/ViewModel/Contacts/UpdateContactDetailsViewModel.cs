@@ -35,7 +35,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
         private readonly IAnalyticsReporter _analyticsReporter;
         private readonly ContactValidator _validator = new ContactValidator();
         private readonly PhoneNumberOrEmptyValidator _phoneNumberValidator = new PhoneNumberOrEmptyValidator();
-        public readonly INavigationService _navigationService;
+        public readonly INavigationService NavigationService;
 
         private FamilyServiceContactModel _familyServiceContact;
         private string _fullName;
@@ -51,7 +51,7 @@ namespace Enhanced.Mobile.Forms.Shared.ViewModel.Contacts
             IParentsService parentsService, INavigationService navigationService, IMessagingCenter messagingCenter, IAnalyticsReporter analyticsReporter)
         {
             _parentsService = parentsService;
-            _navigationService = navigationService;
+            NavigationService = navigationService;
             _messagingCenter = messagingCenter;
             _analyticsReporter = analyticsReporter;
 
