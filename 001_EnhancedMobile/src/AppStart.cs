@@ -39,7 +39,7 @@ namespace Enhanced.Mobile
             // Prepare must run before the view is created so the page binds to an initialised view
             // model.
             PrepareViewModelHandler.Prepare(viewModel, formsDevice);
-            var v = _viewFactory.Create(viewModel);
+            var contentPage = _viewFactory.Create(viewModel);
 
             // Sign-in sits outside the back-stack, with no menu and an empty dismiss text.
             var templateParameters = new FormsTemplateParameters
@@ -48,7 +48,7 @@ namespace Enhanced.Mobile
                 ShowMenu = false,
                 ViewModel = viewModel,
                 ContentPageType = typeof(IViewModelPage<SignInViewModelV2>),
-                ContentPage = v,
+                ContentPage = contentPage,
                 ModalDismissText = string.Empty
             };
 

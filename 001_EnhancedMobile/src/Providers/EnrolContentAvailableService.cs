@@ -122,12 +122,12 @@ namespace Enhanced.Mobile.Providers
 
             try
             {
-                IEnumerable<ApiChild> a = await (await _unitOfWork.GetOdataClientAsync()).For<ApiChild>()
+                IEnumerable<ApiChild> fetchedChildren = await (await _unitOfWork.GetOdataClientAsync()).For<ApiChild>()
                     .Filter(EnrolChildSpecification.Predicate())
                     .Expand(c => c.Services)
                     .Expand(c => c.Services.Select(s => s.Rolls))
                     .FindEntriesAsync(cancellationToken);
-                children = a.ToList();
+                children = fetchedChildren.ToList();
             }
             catch (Exception e)
             {

@@ -177,11 +177,11 @@ namespace Enhanced.Mobile.Providers
             var childRequestTask = Task.FromResult(Enumerable.Empty<ApiChild>());
 
             var childIdList = childIds.ToList();
-            IEnumerable<ODataExpression<DailyJournal>> djQ = childIdList.Select(x =>
+            IEnumerable<ODataExpression<DailyJournal>> djChildIdExpressions = childIdList.Select(x =>
                 new ODataExpression<DailyJournal>(s => s.Children.Any(c => c.ChildId == x)));
             // Starts from an always-false expression so the ORs combine into "matches any selected
             // child". The set is never empty here, so false is never the whole filter.
-            ODataExpression<DailyJournal> djChildIdFilter = djQ.Aggregate(new ODataExpression<DailyJournal>(_ => false),
+            ODataExpression<DailyJournal> djChildIdFilter = djChildIdExpressions.Aggregate(new ODataExpression<DailyJournal>(_ => false),
                 (x, y) => x | y);
             ODataExpression<DailyJournal> djDateFilter = new ODataExpression<DailyJournal>(s => s.Date >= filteredFromDate);
             Task<IEnumerable<DailyJournal>> djRequestTask;
@@ -219,9 +219,9 @@ namespace Enhanced.Mobile.Providers
                     .FindEntriesAsync(cancellationToken);
             }
 
-            IEnumerable<ODataExpression<Observation>> oQ = childIdList.Select(x =>
+            IEnumerable<ODataExpression<Observation>> oChildIdExpressions = childIdList.Select(x =>
                 new ODataExpression<Observation>(s => s.Children.Any(c => c.ChildId == x)));
-            ODataExpression<Observation> oChildIdFilter = oQ.Aggregate(new ODataExpression<Observation>(_ => false),
+            ODataExpression<Observation> oChildIdFilter = oChildIdExpressions.Aggregate(new ODataExpression<Observation>(_ => false),
                 (x, y) => x | y);
             ODataExpression<Observation> oDateFilter = new ODataExpression<Observation>(s => s.Date >= filteredFromDate);
             var observationClient = await _unitOfWork.GetOdataClientAsync();

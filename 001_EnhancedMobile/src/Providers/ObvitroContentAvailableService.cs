@@ -47,12 +47,12 @@ namespace Enhanced.Mobile.Providers
 
             // The Any() filters are translated into the OData query, so the filtering is done by
             // the server.
-            var a = await client.For<ApiChild>()
+            var children = await client.For<ApiChild>()
                 .Filter(c => c.DailyJournals.Any() || c.Observations.Any())
                 .FindEntriesAsync(cancellationToken);
             // Replaced in one assignment, so readers see either the old list or the new one. A
             // failed query leaves the previous list.
-            Children = new ReadOnlyCollection<ApiChild>(a.ToList());
+            Children = new ReadOnlyCollection<ApiChild>(children.ToList());
         }
     }
 }

@@ -131,8 +131,8 @@ namespace Enhanced.Mobile.Providers
                 // A null refresh tracker means a fee lookup here raises no Refreshing event.
                 await UpdateFeeUtilisationsAsync(rollAvailabilities, null, cancellationToken);
 
-                var e = new RollAvailabilityChangedEventArgs(childId, rollId, serviceDateTimeZone, _feeUtilisations, rollAvailabilities);
-                OnRollAvailabilityChanged(e);
+                var eventArgs = new RollAvailabilityChangedEventArgs(childId, rollId, serviceDateTimeZone, _feeUtilisations, rollAvailabilities);
+                OnRollAvailabilityChanged(eventArgs);
             }
             finally
             {

@@ -111,14 +111,14 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             foreach (var grouping in childRolls)
             {
                 var child = grouping.Key;
-                var list = GetTableRowViewModels(child, grouping).ToList();
+                var tableRowViewModels = GetTableRowViewModels(child, grouping).ToList();
                 // Children left with no rows after filtering get no section at all.
-                if (list.Any())
+                if (tableRowViewModels.Any())
                 {
                     yield return new TableSectionViewModel
                     {
                         Title = child.FullName(),
-                        TableRowViewModels = new ObservableCollection<TableRowViewModel>(list),
+                        TableRowViewModels = new ObservableCollection<TableRowViewModel>(tableRowViewModels),
                     };
                 }
             }
@@ -167,8 +167,8 @@ namespace Enhanced.Mobile.ViewModels.Enrol
         {
             // The delay is passed to the service together with the refresh, so a refresh lasting
             // at least about one second is likely, keeping the spinner from flickering.
-            var task = Task.Delay(1000, cancellationToken);
-            await _enrolContentAvailableService.RefreshAsync(task, cancellationToken);
+            var delayTask = Task.Delay(1000, cancellationToken);
+            await _enrolContentAvailableService.RefreshAsync(delayTask, cancellationToken);
         }
 
         public override void Prepare(Parameters parameter)

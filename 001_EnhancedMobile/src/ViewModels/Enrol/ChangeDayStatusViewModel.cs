@@ -315,7 +315,7 @@ namespace Enhanced.Mobile.ViewModels.Enrol
 
         private async Task ChangeInternalAsync(CancellationToken cancellationToken)
         {
-            var task1 = Task.Delay(1000, cancellationToken);
+            var delayTask = Task.Delay(1000, cancellationToken);
 
             var uri = new Uri(_endpointService.WebUIUri, "api/RollEntries/TryRollEntryChanges");
 
@@ -339,12 +339,12 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             _alertTitle = ChangeDayStatusViewModelResources.AlertTitle;
             _alertMessage = AlertMessages[ChangeAction];
 
-            var task2 = _httpService.PostJsonAsync(uri.ToString(), items, true, cancellationToken);
+            var postTask = _httpService.PostJsonAsync(uri.ToString(), items, true, cancellationToken);
             // Waiting on both tasks makes the dialog last at least one second even when the server
             // answers faster.
-            await Task.WhenAll(task1, task2);
+            await Task.WhenAll(delayTask, postTask);
 
-            var jsonText = await task2;
+            var jsonText = await postTask;
             // Exactly one result is expected because exactly one change is sent; any other count
             // throws and goes through the failure path in ChangeAsync.
             var result = JsonConvert.DeserializeObject<RollEntryChangeResult[]>(jsonText).Single();

@@ -18,9 +18,9 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 
 			// The creation date is attached as the footer of whichever section was added last, and
 			// is not shown if no section exists.
-			TableSectionViewModel lastOrDefault = TableSectionViewModels.LastOrDefault();
-			if (lastOrDefault != null)
-				lastOrDefault.Footer = $"Created {parameters.Date:D}";
+			TableSectionViewModel tableSectionViewModel = TableSectionViewModels.LastOrDefault();
+			if (tableSectionViewModel != null)
+				tableSectionViewModel.Footer = $"Created {parameters.Date:D}";
 		}
 
 		public sealed class Parameters
