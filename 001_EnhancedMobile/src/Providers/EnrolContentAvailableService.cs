@@ -102,7 +102,7 @@ namespace Enhanced.Mobile.Providers
 
         public override bool ContentAvailable => ChildRolls.Any();
 
-        public static System.Linq.Expressions.Expression<System.Func<Child, bool>> PredicateX()
+        public static System.Linq.Expressions.Expression<System.Func<Child, bool>> EnrolChildPredicate()
         {
             return c => c.Active && !c.IsOrphanRecord;
         }

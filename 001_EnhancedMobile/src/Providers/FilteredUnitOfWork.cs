@@ -14,7 +14,6 @@ using MoreLinq;
 using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;
 using Simple.OData.Client;
-using ObvitroContentAvailableService = Enhanced.Mobile.Forms.Contracts.IObvitroContentAvailableService;
 using Roll = Enhanced.Mobile.Forms.Dto.Roll;
 
 namespace Enhanced.Mobile.Providers

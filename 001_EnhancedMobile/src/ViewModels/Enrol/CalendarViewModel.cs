@@ -164,11 +164,11 @@ namespace Enhanced.Mobile.ViewModels.Enrol
         /// </summary>
         private void Tick()
         {
-            var nowUtc = GetServiceZonedDateTime();
+            var serviceZonedDateTime = GetServiceZonedDateTime();
 
             foreach (var monthViewModel in MonthViewModels)
             {
-                monthViewModel.TickCommand.Execute(nowUtc);
+                monthViewModel.TickCommand.Execute(serviceZonedDateTime);
             }
         }
 
@@ -179,21 +179,21 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             // Clearing must be done after base.Prepare
             _rollAvailabilityCacheService.Clear(ChildId, RollId);
 
-            var nowUtc = GetServiceZonedDateTime();
+            var serviceZonedDateTime = GetServiceZonedDateTime();
             // The first day of the current month in the service's zone. For example, 14:00 on 31
             // March in the service zone gives 1 March, even if the device's zone is already in
             // April.
-            var monthDate = new LocalDate(nowUtc.Year, nowUtc.Month, 1);
+            var monthDate = new LocalDate(serviceZonedDateTime.Year, serviceZonedDateTime.Month, 1);
 
             var monthDateMax = monthDate.PlusMonths(1);
 
             var monthViewModels = new ObservableCollection<MonthViewModel>();
 
-            // Builds exactly two months, the current one and the next. Both get the same nowUtc,
+            // Builds exactly two months, the current one and the next. Both get the same serviceZonedDateTime,
             // so they tick from one shared instant.
             for (var month = monthDate; month <= monthDateMax; month = month.PlusMonths(1))
             {
-                monthViewModels.Add(GetMonthViewModel(month, nowUtc));
+                monthViewModels.Add(GetMonthViewModel(month, serviceZonedDateTime));
             }
 
             MonthViewModels = monthViewModels;
@@ -201,7 +201,7 @@ namespace Enhanced.Mobile.ViewModels.Enrol
 
         private MonthViewModel GetMonthViewModel(
             LocalDate monthDate,
-            ZonedDateTime? nowUtc = null)
+            ZonedDateTime? serviceZonedDateTime = null)
         {
             // Each month gets the base parameters copied from this view model plus its own
             // MonthDate, then an immediate tick. The month therefore has a current time before it
@@ -213,8 +213,8 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             // Apply base parameters
             var baseMonthViewModelCalendarParameters = ApplyBaseCalendarParameters(monthViewModelCalendarParameters);
             monthViewModel.Prepare(baseMonthViewModelCalendarParameters);
-            monthViewModel.TickCommand.Execute(nowUtc != null
-                ? nowUtc.Value
+            monthViewModel.TickCommand.Execute(serviceZonedDateTime != null
+                ? serviceZonedDateTime.Value
                 : GetServiceZonedDateTime());
 
             return monthViewModel;

@@ -270,25 +270,25 @@ namespace Enhanced.Mobile.ViewModels.Enrol
                 .WeakSubscribe<Contracts.RollAvailabilityChangedEventArgs>(_rollAvailabilityCacheService, OnRollAvailabilityChanged);
         }
 
-        private void OnRollAvailabilityChanged(object sender, MvxValueEventArgs<Contracts.RollAvailabilityChangedEventArgs> propertyChangedEventArgs)
+        private void OnRollAvailabilityChanged(object sender, MvxValueEventArgs<Contracts.RollAvailabilityChangedEventArgs> eventArgs)
         {
-            var e = propertyChangedEventArgs.Value;
+            var rollAvailabilityChanged = eventArgs.Value;
             // These events could be coming from a different day
-            if (e.ChildId != ChildId
-                || e.RollId != RollId
-                || !e.RollAvailabilities.TryGetValue(Date, out var rollAvailability)
+            if (rollAvailabilityChanged.ChildId != ChildId
+                || rollAvailabilityChanged.RollId != RollId
+                || !rollAvailabilityChanged.RollAvailabilities.TryGetValue(Date, out var rollAvailability)
                 || !rollAvailability.ChildDateValues.TryGetValue(ChildId, out var childDateValue))
             {
                 return;
             }
 
-            _feeUtilisations = e.FeeUtilisations;
+            _feeUtilisations = rollAvailabilityChanged.FeeUtilisations;
             _rollAvailability = rollAvailability;
             _childDateValue = childDateValue;
             // Free places on this roll for the date; may be negative if utilisation exceeds the
             // limit.
             _availablePlaces = _rollAvailability.PlaceLimit - _rollAvailability.UtilisedPlaces;
-            TickCommand.Execute(e.ServiceZonedDateTime);
+            TickCommand.Execute(rollAvailabilityChanged.ServiceZonedDateTime);
 
             // A date requested up front is opened automatically once its data arrives, and only in
             // the month that owns it, since padding days of the adjacent months share the date.

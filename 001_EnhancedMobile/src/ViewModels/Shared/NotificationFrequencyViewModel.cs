@@ -84,19 +84,19 @@ namespace Enhanced.Mobile.ViewModels.Shared
 
         public ObservableCollection<TableSectionViewModel> TableSectionViewModels
         {
-            get { return _tableCollectionViewModels; }
+            get { return _tableSectionViewModels; }
             private set
             {
-                if (Equals(_tableCollectionViewModels, value))
+                if (Equals(_tableSectionViewModels, value))
                 {
                     return;
                 }
-                _tableCollectionViewModels = value;
+                _tableSectionViewModels = value;
                 RaisePropertyChanged(() => TableSectionViewModels);
             }
         }
 
-        ObservableCollection<TableSectionViewModel> _tableCollectionViewModels;
+        ObservableCollection<TableSectionViewModel> _tableSectionViewModels;
 
         /// <summary>
         /// Starts true because no row is busy before any selection.
