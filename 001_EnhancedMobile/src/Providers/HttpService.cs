@@ -46,9 +46,8 @@ namespace Enhanced.Mobile.Providers
                 // rejected status throws without reading the content.
                 CheckResponse(httpResponseMessage, ensureSuccessStatusCode);
 
-                var responseContent = await httpResponseMessage.Content.ReadAsStringAsync()
-                                                               .WithCancellationToken(cancellationToken);
-                return responseContent;
+                return await httpResponseMessage.Content.ReadAsStringAsync()
+                                                .WithCancellationToken(cancellationToken);
             }
         }
 
@@ -67,9 +66,8 @@ namespace Enhanced.Mobile.Providers
             {
                 CheckResponse(httpResponseMessage, ensureSuccessStatusCode);
 
-                var responseContent = await httpResponseMessage.Content.ReadAsByteArrayAsync()
-                                                               .WithCancellationToken(cancellationToken);
-                return responseContent;
+                return await httpResponseMessage.Content.ReadAsByteArrayAsync()
+                                                .WithCancellationToken(cancellationToken);
             }
         }
 
@@ -109,9 +107,8 @@ namespace Enhanced.Mobile.Providers
             {
                 CheckResponse(httpResponseMessage, ensureSuccessStatusCode);
 
-                var responseContent = await httpResponseMessage.Content.ReadAsStringAsync()
-                                                               .WithCancellationToken(cancellationToken);
-                return responseContent;
+                return await httpResponseMessage.Content.ReadAsStringAsync()
+                                                .WithCancellationToken(cancellationToken);
             }
         }
 
@@ -122,9 +119,8 @@ namespace Enhanced.Mobile.Providers
             {
                 CheckResponse(httpResponseMessage, ensureSuccessStatusCode);
 
-                var responseContent = await httpResponseMessage.Content.ReadAsStringAsync()
-                                                               .WithCancellationToken(cancellationToken);
-                return responseContent;
+                return await httpResponseMessage.Content.ReadAsStringAsync()
+                                                .WithCancellationToken(cancellationToken);
             }
         }
 
@@ -135,9 +131,8 @@ namespace Enhanced.Mobile.Providers
             {
                 CheckResponse(httpResponseMessage, ensureSuccessStatusCode);
 
-                var responseContent = await httpResponseMessage.Content.ReadAsStringAsync()
-                                                               .WithCancellationToken(cancellationToken);
-                return responseContent;
+                return await httpResponseMessage.Content.ReadAsStringAsync()
+                                                .WithCancellationToken(cancellationToken);
             }
         }
 

@@ -430,8 +430,7 @@ namespace Enhanced.Mobile.XamarinFormsIntegration
             var viewModel = _ioCProvider.IoCConstruct<TViewModel>();
             viewModel.Initialise(parameters);
             PrepareViewModelHandler.Prepare(viewModel, _device);
-            var view = _viewFactory.Create<TViewModel>(viewModel);
-            return view;
+            return _viewFactory.Create<TViewModel>(viewModel);
         }
     }
 }

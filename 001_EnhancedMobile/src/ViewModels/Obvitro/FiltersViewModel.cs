@@ -122,9 +122,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 			// The delay task is passed to the service rather than awaited here, so the service
 			// decides how it combines with the refresh.
 			var animationTask = Task.Delay(1000, cancellationToken);
-			var refreshTask = _obvitroContentAvailableService.RefreshAsync(animationTask, cancellationToken);
-
-			await refreshTask;
+			await _obvitroContentAvailableService.RefreshAsync(animationTask, cancellationToken);
 		}
 	}
 }
