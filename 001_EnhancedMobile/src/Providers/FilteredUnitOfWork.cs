@@ -358,7 +358,7 @@ namespace Enhanced.Mobile.Providers
         {
             // Used when no period has been stored. Enum.Parse throws if the stored number is not a
             // FilterPeriod value.
-            int defaultValue = 1;
+            int defaultValue = (int)FilterPeriod.OneMonth;
             var value = _preferenceService.GetInt32("FilterPeriodKey") ?? defaultValue;
             return (FilterPeriod) Enum.Parse(typeof(FilterPeriod), value.ToString());
         }
