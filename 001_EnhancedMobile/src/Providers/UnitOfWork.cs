@@ -65,7 +65,6 @@ namespace Enhanced.Mobile.Providers
             {
                 NameMatchResolver = new EnhancedNameMatchResolver(),
             };
-            settings.NameMatchResolver = new EnhancedNameMatchResolver();
             settings.BeforeRequestAsync += AddOAuthHeader;
 
             return new ODataClient(settings);
