@@ -33,7 +33,7 @@ namespace Enhanced.Mobile.ViewModels.Enrol
             base.Prepare(calendarParameters);
             // The calendar gets only the shared base parameters copied onto an empty parameter
             // object.
-            var baseCalendarParameters = ApplyBaseCalendarParameters(new CalendarViewModel .CalendarParameters());
+            var baseCalendarParameters = ApplyBaseCalendarParameters(new CalendarViewModel.CalendarParameters());
 
             CalendarViewModel.Prepare(baseCalendarParameters);
             SelectionViewModel.Prepare(new SelectionViewModel.Parameters

@@ -97,7 +97,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 
             var observation = await observationTask;
             var tableRowViewModels = GetTableRowViewModels(observation);
-            var tableSectionViewModel = new TableSectionViewModel {Title = $"Children", TableRowViewModels = tableRowViewModels};
+            var tableSectionViewModel = new TableSectionViewModel {Title = "Children", TableRowViewModels = tableRowViewModels};
             if (!tableRowViewModels.Any()) tableSectionViewModel.Footer = "There are no children with Framework Links for this Observation.";
 
             TableSectionViewModels = new ObservableCollection<TableSectionViewModel> {tableSectionViewModel};

@@ -14,7 +14,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 			AddTableImagesRowViewModel(parameters.ImagesViewModelParameters);
 			AddTableTextRowViewModel("Observations", parameters.Observations);
 			AddTableTextRowViewModel("Reflection", parameters.Reflection);
-			AddTableTextRowViewModel($"Intentional Teaching", parameters.IntentionalTeaching);
+			AddTableTextRowViewModel("Intentional Teaching", parameters.IntentionalTeaching);
 
 			// The creation date is attached as the footer of whichever section was added last, and
 			// is not shown if no section exists.

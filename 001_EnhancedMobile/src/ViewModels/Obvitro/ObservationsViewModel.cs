@@ -178,7 +178,7 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 					var values = new List<string> { date, _observation.Roll?.Name, _observation.Roll?.Service?.Name };
 					// Missing roll or service names are dropped so no empty entries appear, e.g.
 					// "Monday, 3 June 2024, Room A".
-					return string.Join(", ", values.Where(x => !string.IsNullOrEmpty(x)).Select(x => x));
+					return string.Join(", ", values.Where(x => !string.IsNullOrEmpty(x)));
 				}
 			}
 
