@@ -14,7 +14,6 @@ using MoreLinq;
 using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;
 using Simple.OData.Client;
-using ObvitroContentAvailableService = Enhanced.Mobile.Forms.Contracts.IObvitroContentAvailableService;
 using Roll = Enhanced.Mobile.Forms.Dto.Roll;
 
 namespace Enhanced.Mobile.Providers
@@ -177,11 +176,11 @@ namespace Enhanced.Mobile.Providers
             var childRequestTask = Task.FromResult(Enumerable.Empty<ApiChild>());
 
             var childIdList = childIds.ToList();
-            IEnumerable<ODataExpression<DailyJournal>> djQ = childIdList.Select(x =>
+            IEnumerable<ODataExpression<DailyJournal>> djChildIdExpressions = childIdList.Select(x =>
                 new ODataExpression<DailyJournal>(s => s.Children.Any(c => c.ChildId == x)));
             // Starts from an always-false expression so the ORs combine into "matches any selected
             // child". The set is never empty here, so false is never the whole filter.
-            ODataExpression<DailyJournal> djChildIdFilter = djQ.Aggregate(new ODataExpression<DailyJournal>(_ => false),
+            ODataExpression<DailyJournal> djChildIdFilter = djChildIdExpressions.Aggregate(new ODataExpression<DailyJournal>(_ => false),
                 (x, y) => x | y);
             ODataExpression<DailyJournal> djDateFilter = new ODataExpression<DailyJournal>(s => s.Date >= filteredFromDate);
             Task<IEnumerable<DailyJournal>> djRequestTask;
@@ -219,9 +218,9 @@ namespace Enhanced.Mobile.Providers
                     .FindEntriesAsync(cancellationToken);
             }
 
-            IEnumerable<ODataExpression<Observation>> oQ = childIdList.Select(x =>
+            IEnumerable<ODataExpression<Observation>> oChildIdExpressions = childIdList.Select(x =>
                 new ODataExpression<Observation>(s => s.Children.Any(c => c.ChildId == x)));
-            ODataExpression<Observation> oChildIdFilter = oQ.Aggregate(new ODataExpression<Observation>(_ => false),
+            ODataExpression<Observation> oChildIdFilter = oChildIdExpressions.Aggregate(new ODataExpression<Observation>(_ => false),
                 (x, y) => x | y);
             ODataExpression<Observation> oDateFilter = new ODataExpression<Observation>(s => s.Date >= filteredFromDate);
             var observationClient = await _unitOfWork.GetOdataClientAsync();
@@ -359,7 +358,7 @@ namespace Enhanced.Mobile.Providers
         {
             // Used when no period has been stored. Enum.Parse throws if the stored number is not a
             // FilterPeriod value.
-            int defaultValue = 1;
+            int defaultValue = (int)FilterPeriod.OneMonth;
             var value = _preferenceService.GetInt32("FilterPeriodKey") ?? defaultValue;
             return (FilterPeriod) Enum.Parse(typeof(FilterPeriod), value.ToString());
         }

@@ -14,13 +14,13 @@ namespace Enhanced.Mobile.ViewModels.Obvitro
 			AddTableImagesRowViewModel(parameters.ImagesViewModelParameters);
 			AddTableTextRowViewModel("Observations", parameters.Observations);
 			AddTableTextRowViewModel("Reflection", parameters.Reflection);
-			AddTableTextRowViewModel($"Intentional Teaching", parameters.IntentionalTeaching);
+			AddTableTextRowViewModel("Intentional Teaching", parameters.IntentionalTeaching);
 
 			// The creation date is attached as the footer of whichever section was added last, and
 			// is not shown if no section exists.
-			TableSectionViewModel lastOrDefault = TableSectionViewModels.LastOrDefault();
-			if (lastOrDefault != null)
-				lastOrDefault.Footer = $"Created {parameters.Date:D}";
+			TableSectionViewModel tableSectionViewModel = TableSectionViewModels.LastOrDefault();
+			if (tableSectionViewModel != null)
+				tableSectionViewModel.Footer = $"Created {parameters.Date:D}";
 		}
 
 		public sealed class Parameters
