@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 
 // Resource ids that the code and the resource files name and the generated pieces lack, and the
-// Styleable fields that Resource.4.designer.cs assigns.
+// Styleable fields that Resource.Styleable.designer.cs assigns.
 [assembly: global::Android.Runtime.ResourceDesigner("Enhanced.Mobile.Android.Resource", IsApplication = true)]
 
 namespace Enhanced.Mobile.Android
