@@ -8,7 +8,6 @@ using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
 using MvvmCross.Platforms.Android;
-using N = MvvmCross.Navigation;
 using static Android.Util.ComplexUnitType;
 using static Microsoft.AppCenter.Crashes.Crashes;
 

@@ -3,10 +3,8 @@ using Android.OS;
 using MvvmCross.Core;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using D = Android.Content.PM.ScreenOrientation;
-using N = MvvmCross.ViewModels.MvxNullViewModel;
-using U = Android.Views;
-using I = Android.Content;
+using Android.Views;
+using Android.Content;
 using Enhanced.Mobile.Android.Infrastructure;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -34,9 +32,9 @@ namespace Enhanced.Mobile.Android
 	[Activity(NoHistory = true, LaunchMode = global::Android.Content.PM.LaunchMode.SingleTop, Label = "My Family Lounge"
         , MainLauncher = true, Icon="@drawable/Icon", Theme = "@style/Enhanced.Theme.Splash"
         , Name = "au.com.alrilia.myfamilylounge.SplashScreenActivity", Exported = true)]
-	[IntentFilter(new[] { SplashScreenActivity.EnhancedClickAction }, Categories = new[] { I::Intent.CategoryDefault })]
+	[IntentFilter(new[] { SplashScreenActivity.EnhancedClickAction }, Categories = new[] { Intent.CategoryDefault })]
 	[MetaData("android.app.shortcuts", Resource = "@xml/shortcuts")]
-	public class SplashScreenActivity : MvxAppCompatActivity<N>
+	public class SplashScreenActivity : MvxAppCompatActivity<MvxNullViewModel>
 		, IMvxSetupMonitor
 	{
 		public const string EnhancedClickAction = "ENHANCED_CLICK_ACTION";
@@ -62,7 +60,7 @@ namespace Enhanced.Mobile.Android
 
 		protected virtual void RequestWindowFeatures()
 		{
-			this.SupportRequestWindowFeature((int)U::WindowFeatures.NoTitle);
+			this.SupportRequestWindowFeature((int)WindowFeatures.NoTitle);
 		}
 
 		protected void RegisterSetup()
@@ -98,8 +96,8 @@ namespace Enhanced.Mobile.Android
 
             UserDialogs.Init(this);
 
-            var startedFromLauncher = this.Intent.HasCategory(I::Intent.CategoryLauncher)
-                                      && this.Intent.Action == I::Intent.ActionMain;
+            var startedFromLauncher = this.Intent.HasCategory(Intent.CategoryLauncher)
+                                      && this.Intent.Action == Intent.ActionMain;
             // A second copy started from the launcher or a notification click in a task that
             // already has activities would otherwise restart sign-in. Finishing here leaves the
             // running app in front, but the notification code below still runs and publishes the
@@ -258,7 +256,7 @@ namespace Enhanced.Mobile.Android
 			appStart.Start(parameters);
 		}
 
-        protected override void OnNewIntent(I::Intent intent)
+        protected override void OnNewIntent(Intent intent)
         {
             // Fires, eg when a second instance of the notification appears while the app is running (added to the
             // task stack but isn't focus) and the user clicks the notification
