@@ -29,7 +29,7 @@ using MvvmCross.WeakSubscription;
 
 using NodaTime.Extensions;
 
-using ColorA = Android.Graphics.Color;
+using Color = Android.Graphics.Color;
 
 namespace Enhanced.Mobile.Android.Controls.Adapters
 {
@@ -273,8 +273,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 _pager = GetImagePager(view);
 
                 _indicator = view.FindViewById<CirclePageIndicator>(Resource.Id.ImagePagerIndicator);
-                _indicator.FillColor = ColorA.White;
-                _indicator.PageColor = ColorA.Black;
+                _indicator.FillColor = Color.White;
+                _indicator.PageColor = Color.Black;
                 _indicator.Radius = 20;
                 _pager.SetPageTransformer(false, new WheelPageTransformer());
 
@@ -406,8 +406,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 var converter = new FormsColorToAndroidColorConverter();
 
                 this.CreateBindingSet<CommandViewHolder, TableCommandRowViewModel>()
-                    .Bind(view).For("BackgroundColor").To(vm => vm.BackgroundColor).WithConversion(converter).WithFallback(new ColorA((int)ColorA.White))
-                    .Bind(TextView).For("TextColor").To(vm => vm.TextColor).WithConversion(converter).WithFallback(new ColorA((int)ColorA.Gray))
+                    .Bind(view).For("BackgroundColor").To(vm => vm.BackgroundColor).WithConversion(converter).WithFallback(new Color((int)Color.White))
+                    .Bind(TextView).For("TextColor").To(vm => vm.TextColor).WithConversion(converter).WithFallback(new Color((int)Color.Gray))
                     .Apply();
             }
 

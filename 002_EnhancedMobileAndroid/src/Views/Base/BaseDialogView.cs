@@ -7,7 +7,6 @@ using Enhanced.Mobile.Android.Infrastructure;
 using Enhanced.Mobile.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using Mvx = MvvmCross.Mvx;
 
 namespace Enhanced.Mobile.Android.Views.Base
 {

@@ -5,7 +5,7 @@ using Enhanced.Mobile.Android.Controls.Adapters;
 using Enhanced.Mobile.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
-using ColorA = Android.Graphics.Color;
+using Color = Android.Graphics.Color;
 
 namespace Enhanced.Mobile.Android.Views.Base
 {
@@ -104,7 +104,7 @@ namespace Enhanced.Mobile.Android.Views.Base
                 return;
             }
 
-            drawer.TopBar.SetBackgroundColor(new ColorA(TintColor));
+            drawer.TopBar.SetBackgroundColor(new Color(TintColor));
 
             if (HasAccessToMenu)
             {

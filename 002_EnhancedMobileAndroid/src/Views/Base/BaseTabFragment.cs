@@ -12,7 +12,7 @@ using Enhanced.Mobile.Android.Controls;
 using Enhanced.Mobile.ViewModels;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.ViewModels;
-using ColorA = Android.Graphics.Color;
+using Color = Android.Graphics.Color;
 
 namespace Enhanced.Mobile.Android.Views.Base
 {
@@ -84,13 +84,13 @@ namespace Enhanced.Mobile.Android.Views.Base
             tabView.SetGravity(GravityFlags.Center);
 
             var iconTextView = new TextView(Context) { Gravity = GravityFlags.Center };
-            iconTextView.SetTextColor(ColorA.White);
+            iconTextView.SetTextColor(Color.White);
             iconTextView.SetTextSize(ComplexUnitType.Sp, 18);
             iconTextView.Awesomify(tab.Icon);
             tabView.AddView(iconTextView);
 
             var titleTextView = new TextView(Context) { Text = tab.Info.Title, Gravity = GravityFlags.Center };
-            titleTextView.SetTextColor(ColorA.White);
+            titleTextView.SetTextColor(Color.White);
             tabView.AddView(titleTextView);
 
             return tabView;

@@ -14,7 +14,6 @@ using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.WeakSubscription;
-using Receiver = Android.Content.BroadcastReceiver;
 
 namespace Enhanced.Mobile.Android.Views.Enrol
 {
@@ -180,7 +179,7 @@ namespace Enhanced.Mobile.Android.Views.Enrol
     /// <summary>
     /// Forwards midnight, clock-change and time-zone-change broadcasts to a single callback.
     /// </summary>
-    internal class TimeChangeReceiver : Receiver
+    internal class TimeChangeReceiver : BroadcastReceiver
     {
         private readonly System.Action _onChange;
 
