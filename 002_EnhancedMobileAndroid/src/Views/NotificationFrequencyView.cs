@@ -21,7 +21,7 @@ namespace Enhanced.Mobile.Android.Views
         private IDisposable _canSetNotificationFrequencySubscription;
         protected override int LayoutId => Resource.Layout.FrameLayoutFullScreen;
 
-        private RecyclerView RecyclerView => FindViewById<RecyclerView>(2131558745);
+        private RecyclerView RecyclerView => FindViewById<RecyclerView>(Resource.Id.Page_RecyclerView);
 
         protected override void OnCreate(Bundle bundle)
         {

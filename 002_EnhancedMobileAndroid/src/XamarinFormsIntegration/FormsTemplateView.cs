@@ -22,7 +22,7 @@ namespace Enhanced.Mobile.Android.XamarinFormsIntegration
             _viewFactory = Mvx.IoCProvider.Resolve<IViewFactory>();
         }
 
-        protected override int FragmentId => 2130903182;
+        protected override int FragmentId => Resource.Layout.Page_FormsTemplate;
 
         /// <summary>
         /// Menu access and back-stack use come from the view model, so one view class serves both
@@ -45,7 +45,7 @@ namespace Enhanced.Mobile.Android.XamarinFormsIntegration
 
             // Replace rather than Add, so a repeated setup leaves a single page fragment in the
             // container.
-            FragmentManager.BeginTransaction().Replace(2131558747, fragment).Commit();
+            FragmentManager.BeginTransaction().Replace(Resource.Id.main_forms_fragment, fragment).Commit();
         }
     }
 }

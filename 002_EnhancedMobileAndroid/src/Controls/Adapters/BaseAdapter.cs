@@ -476,7 +476,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             public ProgressAccessoryViewHolder(View view, IMvxAndroidBindingContext context)
                 : base(view, context)
             {
-                var progressBar = view.FindViewById<ProgressBar>(2131558644);
+                var progressBar = view.FindViewById<ProgressBar>(Resource.Id.pb_progress);
                 var converter = new BoolVisibilityConverter();
 
                 this.CreateBindingSet<ProgressAccessoryViewHolder, ProgressAccessoryRowViewModel>()
@@ -532,7 +532,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                     .Bind(iconTextView).For("BackgroundColor").To(vm => vm.Color).WithConversion(ColourConverter)
                     .Apply();
 
-                view.SetBackgroundResource(2130837659);
+                view.SetBackgroundResource(Resource.Drawable.list_item_unselectable);
 
                 SetStandardLayoutPadding(view);
             }

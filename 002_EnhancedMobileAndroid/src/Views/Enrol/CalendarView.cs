@@ -20,11 +20,11 @@ namespace Enhanced.Mobile.Android.Views.Enrol
     [Register("enhanced.mobile.android.views.enrol.CalendarView")]
     public class CalendarView : BaseFragment<CalendarViewModel>
     {
-        protected override int FragmentId => 2130903179;
+        protected override int FragmentId => Resource.Layout.Page_Calendar;
 
         public override bool HasAccessToMenu => false;
 
-        private Controls.Calendar.CalendarView Calendar => View?.FindViewById<Controls.Calendar.CalendarView>(2131558744);
+        private Controls.Calendar.CalendarView Calendar => View?.FindViewById<Controls.Calendar.CalendarView>(Resource.Id.bookingCalendar);
 
         private IDisposable _calendarViewModelOnRefreshingPropertyChangedSubscription;
         private IDisposable _handleChangeDayMessageSubscription;

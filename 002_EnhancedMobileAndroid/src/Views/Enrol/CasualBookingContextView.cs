@@ -16,13 +16,13 @@ namespace Enhanced.Mobile.Android.Views.Enrol
     {
         private BaseAdapter _adapter;
 
-        protected override int FragmentId => 2130903187;
+        protected override int FragmentId => Resource.Layout.Page_RefresherDocument;
 
         public override bool HasAccessToMenu => true;
 
-        private SwipeRefreshLayout RefreshLayout => View.FindViewById<SwipeRefreshLayout>(2131558746);
+        private SwipeRefreshLayout RefreshLayout => View.FindViewById<SwipeRefreshLayout>(Resource.Id.Page_SwipeRefresh);
 
-        private RecyclerView RecyclerView => View.FindViewById<RecyclerView>(2131558745);
+        private RecyclerView RecyclerView => View.FindViewById<RecyclerView>(Resource.Id.Page_RecyclerView);
 
         protected override void AdditionalSetup(Bundle savedInstanceState)
         {

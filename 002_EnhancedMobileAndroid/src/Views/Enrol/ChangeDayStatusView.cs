@@ -18,7 +18,7 @@ namespace Enhanced.Mobile.Android.Views.Enrol
         /// <summary>
         /// Shares the list layout used by the legend and selections screens.
         /// </summary>
-        protected override int FragmentId => 2130903180;
+        protected override int FragmentId => Resource.Layout.Page_Document;
 
         public override bool HasAccessToMenu => false;
 
@@ -26,7 +26,7 @@ namespace Enhanced.Mobile.Android.Views.Enrol
         /// Fully qualified, because this file imports Android.Views, where RecyclerView could be
         /// ambiguous.
         /// </summary>
-        private global::Android.Support.V7.Widget.RecyclerView RecyclerView => View.FindViewById<global::Android.Support.V7.Widget.RecyclerView>(2131558745);
+        private global::Android.Support.V7.Widget.RecyclerView RecyclerView => View.FindViewById<global::Android.Support.V7.Widget.RecyclerView>(Resource.Id.Page_RecyclerView);
 
         protected override void AdditionalSetup(Bundle savedInstanceState)
         {

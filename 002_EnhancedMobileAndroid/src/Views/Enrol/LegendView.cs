@@ -13,11 +13,11 @@ namespace Enhanced.Mobile.Android.Views.Enrol
     {
         private BaseAdapter _adapter;
 
-        protected override int FragmentId => 2130903180;
+        protected override int FragmentId => Resource.Layout.Page_Document;
 
         public override bool HasAccessToMenu => false;
 
-        private RecyclerView RecyclerView => View.FindViewById<RecyclerView>(2131558745);
+        private RecyclerView RecyclerView => View.FindViewById<RecyclerView>(Resource.Id.Page_RecyclerView);
 
         protected override void AdditionalSetup(Bundle savedInstanceState)
         {
