@@ -25,7 +25,7 @@ namespace Enhanced.Mobile.Android.Controls.Calendar
             VerticalScrollBarEnabled = false;
             HorizontalScrollBarEnabled = false;
 
-            _layoutInflater = (LayoutInflater)Context.GetSystemService("layout_inflater");
+            _layoutInflater = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
 
             _viewContainer = new LinearLayout(Context)
             {

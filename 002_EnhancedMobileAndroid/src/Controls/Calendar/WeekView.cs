@@ -20,7 +20,7 @@ namespace Enhanced.Mobile.Android.Controls.Calendar
 
         public WeekView(Context context) : base(context)
         {
-            _layoutInflater = (global::Android.Views.LayoutInflater)Context.GetSystemService("layout_inflater");
+            _layoutInflater = (global::Android.Views.LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
 
             // The binding context must exist before the binding set is created and applied.
             this.CreateBindingContext();

@@ -28,7 +28,7 @@ namespace Enhanced.Mobile.Android.Views.Base
             // Only phone-width screens fill the screen; wider ones keep the size set in OnCreate.
             if (this.IsLessThanPhoneWidth())
             {
-                Window.SetLayout(-1, -1);
+                Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             }
 
             base.OnStart();
