@@ -104,8 +104,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             where TViewModel : BaseViewModel
             where TViewHolder : MvxRecyclerViewHolder
         {
-            var viewHolderType = typeof(TViewHolder);
-            _viewModelToViewHolderTypes.Insert(0, Tuple.Create(typeof(TViewModel), viewHolderType, templateId));
+            _viewModelToViewHolderTypes.Insert(0, Tuple.Create(typeof(TViewModel), typeof(TViewHolder), templateId));
         }
 
         /// <summary>
@@ -141,8 +140,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
         /// </summary>
         private TableRowViewModel GetViewModel(int position)
         {
-            var items = TypedItemsSource;
-            return items?.ElementAt(position);
+            return TypedItemsSource?.ElementAt(position);
         }
 
         /// <summary>
@@ -154,9 +152,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             var tuple = _viewModelToViewHolderTypes[viewType];
             var view = BindingContext.BindingInflate(tuple.Item3, parent, false);
             var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-            var viewHolder = (RecyclerView.ViewHolder)tuple.Item2.GetConstructor(
+            return (RecyclerView.ViewHolder)tuple.Item2.GetConstructor(
                 new[] { typeof(View), typeof(IMvxAndroidBindingContext) })?.Invoke(new object[] { view, bindingContext });
-            return viewHolder;
         }
 
         /// <summary>
@@ -210,7 +207,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             public TextViewHolder(View view, IMvxAndroidBindingContext context)
                 : base(view, context)
             {
-                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)((View)TextView).LayoutParameters)).LeftMargin = 15;
+                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)TextView.LayoutParameters)).LeftMargin = 15;
 
             }
         }
@@ -223,7 +220,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 var htmlTextConverter = new HtmlTextConverter();
 
                 var textView = view.FindViewById<TextView>(Resource.Id.TitleTextView); 
-                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)((View)textView).LayoutParameters)).LeftMargin = 15;
+                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)textView.LayoutParameters)).LeftMargin = 15;
 
                 this.CreateBindingSet<HtmlTextViewHolder, TableHtmlTextRowViewModel>()
                     .Bind(textView)
@@ -524,7 +521,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 : base(view, context)
             {
                 var iconTextView = view.FindViewById<TextView>(Resource.Id.IconTextView);
-                var layoutParams = ((View)iconTextView).LayoutParameters;
+                var layoutParams = iconTextView.LayoutParameters;
                 layoutParams.Height = 80;
                 layoutParams.Width = 80;
 

@@ -125,11 +125,9 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             // Every holder derives from SettingsItemViewHolder, so title and label are set here
             // for all row types.
             var settingsViewHolder = (SettingsItemViewHolder) holder;
-            var settingsRow = row;
-            
             
             // NOTE: This stops the title redisplaying in each row
-            if (position > 0 && settingsRow.Title == _rows[position - 1].Title)
+            if (position > 0 && row.Title == _rows[position - 1].Title)
             {
                 settingsViewHolder.Title.Visibility = ViewStates.Gone;
             }
@@ -137,10 +135,10 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             {
                 // Shown again, as a recycled holder may have hidden it for another row.
                 settingsViewHolder.Title.Visibility = ViewStates.Visible;
-                settingsViewHolder.Title.Text = settingsRow.Title.Humanize(LetterCasing.AllCaps);
+                settingsViewHolder.Title.Text = row.Title.Humanize(LetterCasing.AllCaps);
             }
             
-            settingsViewHolder.Label.Text = settingsRow.Label;
+            settingsViewHolder.Label.Text = row.Label;
         }
 
         /// <summary>

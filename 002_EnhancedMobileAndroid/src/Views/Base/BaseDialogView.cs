@@ -64,8 +64,6 @@ namespace Enhanced.Mobile.Android.Views.Base
 
             LeftButton.Awesomify(FontAwesome.AngleLeft);
             LeftButton.Click += (s, e) => OnBackPressed();
-
-            var windowManager = WindowManager;
         }
 
         public void CloseDialog() 

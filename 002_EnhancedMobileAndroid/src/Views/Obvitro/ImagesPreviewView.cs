@@ -60,17 +60,15 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
             FontAwesomeManager.Awesomify(DownloadButton, FontAwesome.Download);
             DownloadButton.Click += OnDownloadButtonClick;
 
-            // The view model is cast to ImagesViewModel here and below, so this view only works
-            // with a view model that is one.
-            _adapter = new ImagePagerAdapter(Context, ChildFragmentManager, ((ImagesViewModel)ViewModel).ImageViewModels);
+            _adapter = new ImagePagerAdapter(Context, ChildFragmentManager, ViewModel.ImageViewModels);
 
             ViewPager.Adapter = _adapter.Adapter;
-            ViewPager.CurrentItem = ((ImagesViewModel)ViewModel).SelectedIndex;
+            ViewPager.CurrentItem = ViewModel.SelectedIndex;
             ViewPager.SetOnClickListener(this);
             ViewPager.AddOnPageChangeListener(this);
             // Called by hand because setting CurrentItem before the listener is added raises no
             // page event, and the title would stay blank until the first swipe.
-            OnPageSelected(((ImagesViewModel)ViewModel).SelectedIndex);
+            OnPageSelected(ViewModel.SelectedIndex);
 
             // With no saved state the buttons start visible; after recreation the hidden state is
             // applied at once, with no animation.
@@ -110,7 +108,7 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
         /// </summary>
         private void OnShareButtonClick(object sender, EventArgs args)
         {
-            var selectedImageViewModel = ((ImagesViewModel)ViewModel).ImageViewModels[ViewPager.CurrentItem];
+            var selectedImageViewModel = ViewModel.ImageViewModels[ViewPager.CurrentItem];
             // An image with no local URI is ignored; there is nothing to share or save.
             if (selectedImageViewModel.ImageUri == null)
             {
@@ -169,7 +167,7 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
         /// </summary>
         private async void OnDownloadButtonClickInternal()
         {
-            var selectedImageViewModel = ((ImagesViewModel)ViewModel).ImageViewModels[ViewPager.CurrentItem];
+            var selectedImageViewModel = ViewModel.ImageViewModels[ViewPager.CurrentItem];
             if (selectedImageViewModel.ImageUri == null)
             {
                 return;
