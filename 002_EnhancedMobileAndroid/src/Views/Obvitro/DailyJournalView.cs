@@ -29,8 +29,8 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
 
 		protected override void AdditionalSetup(Bundle savedInstanceState)
 		{
-			var linearLayout = new LinearLayoutManager(Activity);
-			RecyclerView.SetLayoutManager(linearLayout);
+			var layoutManager = new LinearLayoutManager(Activity);
+			RecyclerView.SetLayoutManager(layoutManager);
 		}
 
 		public override void OnResume()

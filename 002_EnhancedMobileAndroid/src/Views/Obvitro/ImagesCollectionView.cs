@@ -29,8 +29,8 @@ namespace Enhanced.Mobile.Android.Views.Obvitro
         {
             // Three columns in portrait and five in landscape. The count is read only at setup, so
             // a rotation takes effect only when the view is rebuilt.
-            var layout = Resources.Configuration.Orientation == global::Android.Content.Res.Orientation.Portrait ? 3 : 5;
-            var gridLayoutManager = new GridLayoutManager(Activity, layout);
+            var spanCount = Resources.Configuration.Orientation == global::Android.Content.Res.Orientation.Portrait ? 3 : 5;
+            var gridLayoutManager = new GridLayoutManager(Activity, spanCount);
             RecyclerView.SetLayoutManager(gridLayoutManager);
 
             _adapter = new ImagesCollectionAdapter(BindingContext);
