@@ -29,7 +29,7 @@ using MvvmCross.WeakSubscription;
 
 using NodaTime.Extensions;
 
-using ColorA = Android.Graphics.Color;
+using Color = Android.Graphics.Color;
 
 namespace Enhanced.Mobile.Android.Controls.Adapters
 {
@@ -104,8 +104,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             where TViewModel : BaseViewModel
             where TViewHolder : MvxRecyclerViewHolder
         {
-            var viewHolderType = typeof(TViewHolder);
-            _viewModelToViewHolderTypes.Insert(0, Tuple.Create(typeof(TViewModel), viewHolderType, templateId));
+            _viewModelToViewHolderTypes.Insert(0, Tuple.Create(typeof(TViewModel), typeof(TViewHolder), templateId));
         }
 
         /// <summary>
@@ -141,8 +140,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
         /// </summary>
         private TableRowViewModel GetViewModel(int position)
         {
-            var items = TypedItemsSource;
-            return items?.ElementAt(position);
+            return TypedItemsSource?.ElementAt(position);
         }
 
         /// <summary>
@@ -154,9 +152,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             var tuple = _viewModelToViewHolderTypes[viewType];
             var view = BindingContext.BindingInflate(tuple.Item3, parent, false);
             var bindingContext = new MvxAndroidBindingContext(parent.Context, BindingContext.LayoutInflaterHolder);
-            var viewHolder = (RecyclerView.ViewHolder)tuple.Item2.GetConstructor(
+            return (RecyclerView.ViewHolder)tuple.Item2.GetConstructor(
                 new[] { typeof(View), typeof(IMvxAndroidBindingContext) })?.Invoke(new object[] { view, bindingContext });
-            return viewHolder;
         }
 
         /// <summary>
@@ -210,7 +207,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             public TextViewHolder(View view, IMvxAndroidBindingContext context)
                 : base(view, context)
             {
-                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)((View)TextView).LayoutParameters)).LeftMargin = 15;
+                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)TextView.LayoutParameters)).LeftMargin = 15;
 
             }
         }
@@ -223,7 +220,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 var htmlTextConverter = new HtmlTextConverter();
 
                 var textView = view.FindViewById<TextView>(Resource.Id.TitleTextView); 
-                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)((View)textView).LayoutParameters)).LeftMargin = 15;
+                ((ViewGroup.MarginLayoutParams)((LinearLayout.LayoutParams)textView.LayoutParameters)).LeftMargin = 15;
 
                 this.CreateBindingSet<HtmlTextViewHolder, TableHtmlTextRowViewModel>()
                     .Bind(textView)
@@ -273,8 +270,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 _pager = GetImagePager(view);
 
                 _indicator = view.FindViewById<CirclePageIndicator>(Resource.Id.ImagePagerIndicator);
-                _indicator.FillColor = ColorA.White;
-                _indicator.PageColor = ColorA.Black;
+                _indicator.FillColor = Color.White;
+                _indicator.PageColor = Color.Black;
                 _indicator.Radius = 20;
                 _pager.SetPageTransformer(false, new WheelPageTransformer());
 
@@ -406,8 +403,8 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 var converter = new FormsColorToAndroidColorConverter();
 
                 this.CreateBindingSet<CommandViewHolder, TableCommandRowViewModel>()
-                    .Bind(view).For("BackgroundColor").To(vm => vm.BackgroundColor).WithConversion(converter).WithFallback(new ColorA((int)ColorA.White))
-                    .Bind(TextView).For("TextColor").To(vm => vm.TextColor).WithConversion(converter).WithFallback(new ColorA((int)ColorA.Gray))
+                    .Bind(view).For("BackgroundColor").To(vm => vm.BackgroundColor).WithConversion(converter).WithFallback(new Color((int)Color.White))
+                    .Bind(TextView).For("TextColor").To(vm => vm.TextColor).WithConversion(converter).WithFallback(new Color((int)Color.Gray))
                     .Apply();
             }
 
@@ -476,7 +473,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
             public ProgressAccessoryViewHolder(View view, IMvxAndroidBindingContext context)
                 : base(view, context)
             {
-                var progressBar = view.FindViewById<ProgressBar>(2131558644);
+                var progressBar = view.FindViewById<ProgressBar>(Resource.Id.pb_progress);
                 var converter = new BoolVisibilityConverter();
 
                 this.CreateBindingSet<ProgressAccessoryViewHolder, ProgressAccessoryRowViewModel>()
@@ -524,7 +521,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                 : base(view, context)
             {
                 var iconTextView = view.FindViewById<TextView>(Resource.Id.IconTextView);
-                var layoutParams = ((View)iconTextView).LayoutParameters;
+                var layoutParams = iconTextView.LayoutParameters;
                 layoutParams.Height = 80;
                 layoutParams.Width = 80;
 
@@ -532,7 +529,7 @@ namespace Enhanced.Mobile.Android.Controls.Adapters
                     .Bind(iconTextView).For("BackgroundColor").To(vm => vm.Color).WithConversion(ColourConverter)
                     .Apply();
 
-                view.SetBackgroundResource(2130837659);
+                view.SetBackgroundResource(Resource.Drawable.list_item_unselectable);
 
                 SetStandardLayoutPadding(view);
             }

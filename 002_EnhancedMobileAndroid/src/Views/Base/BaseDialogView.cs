@@ -7,7 +7,6 @@ using Enhanced.Mobile.Android.Infrastructure;
 using Enhanced.Mobile.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.AppCompat;
-using Mvx = MvvmCross.Mvx;
 
 namespace Enhanced.Mobile.Android.Views.Base
 {
@@ -29,7 +28,7 @@ namespace Enhanced.Mobile.Android.Views.Base
             // Only phone-width screens fill the screen; wider ones keep the size set in OnCreate.
             if (this.IsLessThanPhoneWidth())
             {
-                Window.SetLayout(-1, -1);
+                Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             }
 
             base.OnStart();
@@ -65,8 +64,6 @@ namespace Enhanced.Mobile.Android.Views.Base
 
             LeftButton.Awesomify(FontAwesome.AngleLeft);
             LeftButton.Click += (s, e) => OnBackPressed();
-
-            var windowManager = WindowManager;
         }
 
         public void CloseDialog() 

@@ -14,18 +14,17 @@ using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.WeakSubscription;
-using Receiver = Android.Content.BroadcastReceiver;
 
 namespace Enhanced.Mobile.Android.Views.Enrol
 {
     [Register("enhanced.mobile.android.views.enrol.CalendarView")]
     public class CalendarView : BaseFragment<CalendarViewModel>
     {
-        protected override int FragmentId => 2130903179;
+        protected override int FragmentId => Resource.Layout.Page_Calendar;
 
         public override bool HasAccessToMenu => false;
 
-        private Controls.Calendar.CalendarView Calendar => View?.FindViewById<Controls.Calendar.CalendarView>(2131558744);
+        private Controls.Calendar.CalendarView Calendar => View?.FindViewById<Controls.Calendar.CalendarView>(Resource.Id.bookingCalendar);
 
         private IDisposable _calendarViewModelOnRefreshingPropertyChangedSubscription;
         private IDisposable _handleChangeDayMessageSubscription;
@@ -180,7 +179,7 @@ namespace Enhanced.Mobile.Android.Views.Enrol
     /// <summary>
     /// Forwards midnight, clock-change and time-zone-change broadcasts to a single callback.
     /// </summary>
-    internal class TimeChangeReceiver : Receiver
+    internal class TimeChangeReceiver : BroadcastReceiver
     {
         private readonly System.Action _onChange;
 
