@@ -356,8 +356,8 @@ namespace Enhanced.Mobile.Providers
 
         public FilterPeriod GetPeriodFiltered()
         {
-            // Used when no period has been stored. Enum.Parse throws if the stored number is not a
-            // FilterPeriod value.
+            // Used when no period has been stored. Enum.Parse takes a stored number that is not a
+            // FilterPeriod value as it is; GetDateFilteredFrom then throws on it.
             int defaultValue = (int)FilterPeriod.OneMonth;
             var value = _preferenceService.GetInt32("FilterPeriodKey") ?? defaultValue;
             return (FilterPeriod) Enum.Parse(typeof(FilterPeriod), value.ToString());
